@@ -1,0 +1,1234 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using System.IO;
+using System.Text;
+using System.Net;
+using System.Xml.Serialization;
+using System.Net.Sockets;
+using xml;
+using System.Diagnostics;
+using System.Runtime.InteropServices;
+using System.Management;
+using System.Threading;
+
+namespace Communication
+{
+    public class Connection:MyConnection
+    {
+        public delegate void CallBackEventHandler(int functionID, string parm);
+        public delegate void NotifyIcoShow(int type,int minSecond,string title,string showMsg,ToolTipIcon tt);
+        public delegate void DelOneArguments(string obj);
+
+        private CallBackEventHandler eventCallback;
+        public event CallBackEventHandler EventHandler
+        {
+            add
+            {
+                CallBackEventHandler callBackEventHandler2;
+                CallBackEventHandler callBackEventHandler = this.eventCallback;
+                do
+                {
+                    callBackEventHandler2 = callBackEventHandler;
+                    CallBackEventHandler callBackEventHandler3 = (CallBackEventHandler)Delegate.Combine(callBackEventHandler2, value);
+                    callBackEventHandler = Interlocked.CompareExchange<CallBackEventHandler>(ref this.eventCallback, callBackEventHandler3, callBackEventHandler2);
+                }
+                while (callBackEventHandler != callBackEventHandler2);
+            }
+            remove
+            {
+                CallBackEventHandler callBackEventHandler2;
+                CallBackEventHandler callBackEventHandler = this.eventCallback;
+                do
+                {
+                    callBackEventHandler2 = callBackEventHandler;
+                    CallBackEventHandler callBackEventHandler3 = (CallBackEventHandler)Delegate.Remove(callBackEventHandler2, value);
+                    callBackEventHandler = Interlocked.CompareExchange<CallBackEventHandler>(ref this.eventCallback, callBackEventHandler3, callBackEventHandler2);
+                }
+                while (callBackEventHandler != callBackEventHandler2);
+            }
+        }
+
+        MyThread ThreadHandler;
+        MyThread ThreadBreak;
+        MyThread ThreadRecv;
+
+        static readonly string CLIENTXMLPATH;
+        static readonly string USERSETTINGXMLPATH;
+
+        ArrayList transactionTimeList;
+
+        private System.Timers.Timer ReconnectTimer;
+
+        private UserSetting _USERSETTING;
+        public UserSetting USERSETTING
+        {
+            get
+            {
+                return _USERSETTING;
+            }
+            set
+            {
+                _USERSETTING = value;
+            }
+        }
+
+        [DllImport("myzip.dll", EntryPoint = "zipfun")]
+        public static extern int zipfun(string source_buf, int source_len, byte[] dest_buf);//压缩     source_buf-   压缩之前的内存起始地址source_len    -   压缩之前的数据长度 dest_buf      -   压缩之后的内存起始地址    
+
+        [DllImport("myzip.dll", EntryPoint = "unzipfun")]
+        public static extern int unzipfun(byte[] sourc_buf, int source_len, byte[] dest_buf, int max_len);//解压      sourc_buf     -   解压之前的内存起始地址source_len    -   解压之前的数据长度dest_buf      -   解压之后的内存起始地址max_len       -   允许解压之后的最大值    
+
+        [DllImport("PWDKEY.dll", EntryPoint = "Encrypt")]
+        public static extern int Encrypt(StringBuilder crc, StringBuilder dest);
+
+        [DllImport("user32.dll", EntryPoint = "GetForegroundWindow")]
+        static extern IntPtr GetClientHandle();
+
+        [DllImport("user32.dll", EntryPoint = "SendMessage")]
+        static extern int SendMessageByString(int hWnd, int uMsg, int byteLen, int str);
+
+        [DllImport("user32.dll", EntryPoint = "FindWindow")]
+        static extern int FindWindowHandle(string lpClassName, string lpWindowName);
+
+        [DllImport("mycomm.dll", EntryPoint = "LinkCheck")]
+        public static extern int LinkCheck(string ip, int port, int delay, string company);
+
+        [DllImport("PWDKEY.dll", EntryPoint = "ChkSum")]
+        public static extern int ChkSum(string source, StringBuilder crc, StringBuilder dest);
+
+        static Connection()
+        {
+            CLIENTXMLPATH = System.Environment.CurrentDirectory.ToString() + @"\ClientSetting.xml";
+            USERSETTINGXMLPATH = System.Environment.CurrentDirectory.ToString() + @"\Configuration.xml";
+        }
+
+        public Connection()
+        {
+            transactionTimeList = new ArrayList();
+            XMLInitialize();
+        }
+
+        /// <summary>
+        /// 加载xml文件并初始化相关变量
+        /// </summary>
+        /// <returns></returns>
+        private bool XMLInitialize()
+        {
+            try
+            {
+                LinkFailedTimes = 0;
+                ReconnectTimes = 0;
+                NeedReconnect = false;
+                socketHandler = new Dictionary<int, Socket>();
+                CLIENTXML = new XML();
+                INIConfig = new Communication.Iniconfig(System.Environment.CurrentDirectory + @"\MajorSetting.ini");
+                PORT = int.Parse(CLIENTXML.readAttribute(CLIENTXMLPATH,
+                    "//NetCommunication//NetPort", "Value", "DefaultValue"));
+                LogRecord.ClearLog();
+                ReconnectTimer = new System.Timers.Timer();
+                ReconnectTimer.Interval = 10000;
+                ReconnectTimer.Elapsed += new System.Timers.ElapsedEventHandler(Reconnect);
+                if (getUserSetting())
+                {
+                    return true;
+                }
+                return false;
+            }
+            catch (Exception e)
+            {
+                LogRecord.WriteLog(e.Message + "\r\n" + e.StackTrace);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// 取得配置文件中的内容
+        /// </summary>
+        /// <returns></returns>
+        public bool getUserSetting()
+        {
+            try
+            {
+                XmlSerializer xmlAser = new XmlSerializer(typeof(UserSetting));
+                using (FileStream fs = new FileStream(System.Environment.CurrentDirectory.ToString() + @"\Configuration.xml", FileMode.OpenOrCreate,
+                    FileAccess.ReadWrite))
+                {
+                    USERSETTING = (UserSetting)xmlAser.Deserialize(fs);
+                }
+                return true;
+            }
+            catch (Exception e)
+            {
+                LogRecord.WriteLog(e.Message + "\r\n" + e.StackTrace);
+                return false;
+            }
+        }
+
+        public bool StartLinkTest()
+        {
+            try
+            {
+                MyThread linkTestThread = new MyThread();
+                linkTestThread.StartThread(this.LinkTest);
+                return true;
+            }
+            catch (Exception E)
+            {
+                LogRecord.WriteLog(E.Message + "\r\n" + E.StackTrace);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// 心跳定时器：向服务器发送当前资金账号
+        /// </summary>
+        private void beatProc(object sender, System.Timers.ElapsedEventArgs e)
+        {
+            if (INIConfig.ReadString("MajorSetting", "ActiveFundAccount", "").Trim() != "")
+            {
+                XML beatXml = new XML();
+                beatXml.clear();
+                beatXml.addNodeInMem("Message", INIConfig.ReadString("MajorSetting", "ActiveFundAccount", ""));
+                EnqueueRequest(null, beatXml.doc().Length, 102, 1, beatXml.doc());
+                beatXml = null;
+            }
+        }
+
+        /// <summary>
+        /// 连接服务器并启动本地监听和发送线程
+        /// </summary>
+        private bool ChannelInitialize()
+        {
+            if (_client == null)
+            {
+                _client = new MySocket(true, 30);
+            }
+            _client.IP = IPAddress.Parse(IPADDRESS);
+            _client.PORT = PORT;
+            _client.SOCKET = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            try
+            {
+                if (!_client.SOCKET.Connected)
+                {
+                    _client.SOCKET.Connect(new IPEndPoint(_client.IP, _client.PORT));
+                }
+                _server = new MySocket(false, 0);
+                _server.IP = IPAddress.Parse("127.0.0.1");
+                _server.PORT = Tools.GetFirstAvailablePort();
+                USERSETTING.ListenerPort = _server.PORT;
+                if (_server.PORT == -1)
+                {
+                    throw new Exception("没有可用的监听端口");
+                }
+                ListenerPORT = _server.PORT;
+                XmlSerializer xmlAser = new XmlSerializer(typeof(UserSetting));
+                using (FileStream fs = new FileStream(System.Environment.CurrentDirectory.ToString() + @"\Configuration.xml", FileMode.Create,
+                    FileAccess.ReadWrite))
+                {
+                    xmlAser.Serialize(fs, USERSETTING);
+                }
+                _server.SOCKET = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                _server.SOCKET.Bind(new IPEndPoint(_server.IP, _server.PORT));
+                _server.SOCKET.Listen(30);
+                ThreadRecv = new MyThread();
+                ThreadRecv.ThreadWorkingFlag = true;
+                ThreadRecv.StartThread(new ParameterizedThreadStart(this.ThreadRecv_Proc), _server.SOCKET);
+                ThreadHandler = new MyThread();
+                ThreadHandler.ThreadWorkingFlag = true;
+                ThreadHandler.StartThread(new ThreadStart(this.ThreadHandler_Proc));
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// 启动链路测试线程，只测试可链接正常的IP中的一个
+        /// </summary>
+        private void LinkTest()
+        {
+            if (CLIENTXML == null)
+            {
+                return;
+            }
+            int count = Convert.ToInt32(CLIENTXML.readAttribute(CLIENTXMLPATH, "//NetConnection//DealServer", "Count", "0"));
+            int[] testResult = new int[count];
+            for (int i = 1; i < count + 1; i++)
+            {
+                //链路测试，只是测试可以链接的ip中的一个，因为应用端的本地没有保留所有的ip和端口，并且进行链路测试
+                IPADDRESS = CLIENTXML.readAttribute(CLIENTXMLPATH, "//NetConnection//DealIP", "Value" + i.ToString(), "DefaultValue" + i.ToString());
+                PORT = Convert.ToInt32(CLIENTXML.readAttribute(CLIENTXMLPATH, "//NetConnection//NetPort", "Value", "DefaultValue"));
+                testResult[i - 1] = Connection.LinkCheck(IPADDRESS, PORT, 2, "LinkTest");
+            }
+            //如果全部不通的话，就不能链接到服务器，否则是可以的
+            LinkFailedTimes = 0;
+            for (int i = 0; i < testResult.Length; i++)
+            {
+                if (testResult[i] < 0 || testResult[i] == 999999)
+                {
+                    LinkFailedTimes++;
+                }
+            }
+            if (LinkFailedTimes == count)
+            {
+                NeedReconnect = true;
+                StartReconnectThread();
+                return;
+            }
+            ReconnectTimer.Stop();
+            NeedReconnect = false;
+
+            int finalConnectedID = 0;
+            //快速筛选，找出延时最小的那一个并且选择通道构建链接
+            int minDelay = 0;
+            minDelay = testResult[0];
+            for (int i = 1; i < testResult.Length + 1; i++)
+            {
+                if (minDelay >= testResult[i - 1])
+                {
+                    finalConnectedID = i;
+                    minDelay = testResult[i - 1];
+                }
+            }
+            XML writeXml = new XML();
+            //主线程开始构建链接
+            if (!NeedReconnect)
+            {
+                StreamReader file = new StreamReader(System.Environment.CurrentDirectory.ToString() + @"\Log\" + "LocalLog.LOG", Encoding.Default);
+                string seq = DateTime.Now.ToString("yyyyMMddHHmmss");
+                seq = seq + "~" + file.ReadToEnd().Replace("\r\n", "") + "!";
+                file.Close();
+
+                StringBuilder data = new StringBuilder();
+                StringBuilder key2 = new StringBuilder();
+                data.Length = 18;
+                key2.Length = 13;
+                ChkSum(seq, data, key2);
+                License = key2.ToString();
+                IPADDRESS = CLIENTXML.readAttribute(CLIENTXMLPATH, "//NetConnection//DealIP", "Value" + finalConnectedID.ToString(), "DefaultValue" + finalConnectedID.ToString());
+                if (ChannelInitialize())
+                {
+                    eventCallback(110, "");
+                    writeXml.xmlInit();
+                    writeXml.createFileInMem();
+                    writeXml.addNodeInMem("Message", ActiveFundAccount);
+                    writeXml.addNodeInMem("License", License);
+                    writeXml.addNodeInMem("LoginTime", System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+                    inQueue(null, writeXml.doc().Length, 100, 1, writeXml.doc());
+                    Thread.Sleep(1000);
+                    if (_client.SOCKET.Poll(1000 * 1000, SelectMode.SelectRead))
+                    {
+                        byte[] recvByte = new byte[Marshal.SizeOf(new PacketHeader())];
+                        int recvLen = _client.SOCKET.Receive(recvByte);
+                        if (recvLen > 0)
+                        {
+                            PacketHeader recvStruct = (PacketHeader)StructOperations.ByteToStruct(recvByte);
+                            char[] _version = recvStruct.version;
+                            int _msgLen1 = recvStruct.msglen1;
+                            int _msgLen2 = recvStruct.msglen2;
+                            int _bookingNo = recvStruct.function_id;
+                            int _zipFlag = recvStruct.compress;
+                            char[] _end = recvStruct.end;
+                            if (Convert.ToByte(_version[0]) == 1 && Convert.ToByte(_end[0]) == 36 && _zipFlag == 1)
+                            {
+                                //msg长度是会变化的，需要重新计算
+                                byte[] recvMsg = new byte[_msgLen2];
+                                byte[] dataBuf = new byte[_msgLen2];
+                                int recvBufLen = 0;
+                                byte[] unzipMsg = new byte[_msgLen1];
+                                while (recvBufLen < recvStruct.msglen2)
+                                {
+                                    try
+                                    {
+                                        Array.Clear(dataBuf, 0, dataBuf.Length);
+                                        int recv = _client.SOCKET.Receive(dataBuf, 0, _msgLen2
+                                          - recvBufLen, SocketFlags.None);
+                                        byte[] dataRecv = new byte[recv];
+                                        for (int i = 0; i < recv; i++)
+                                        {
+                                            dataRecv[i] = dataBuf[i];
+                                        }
+                                        dataRecv.CopyTo(recvMsg, recvBufLen);
+                                        recvBufLen = recvBufLen + recv;
+                                    }
+                                    catch
+                                    {
+                                        ;
+                                    }
+                                }
+                                dataBuf = null;
+                                try
+                                {
+                                    try
+                                    {
+                                        Array.Clear(unzipMsg, 0, unzipMsg.Length);
+                                        unzipfun(recvMsg, _msgLen2, unzipMsg, 0);
+                                    }
+                                    catch (Exception)
+                                    {
+                                    }
+                                    recvMsg = null;
+                                    switch (_bookingNo)
+                                    {
+                                        case 100:
+                                            if (ThreadBreak == null)
+                                            {
+                                                ThreadBreak = new MyThread();
+                                            }
+                                            ReconnectTimes = 0;
+                                            ThreadBreak.ThreadWorkingFlag = true;
+                                            ThreadBreak.StartThread(this.ThreadBreak_Proc);
+                                            _client._heartBreak.Elapsed += new System.Timers.ElapsedEventHandler(beatProc);
+                                            _client.StartTimer();
+                                            writeXml.clear();
+                                            writeXml.addNodeInMem("Message", ActiveFundAccount);
+                                            inQueue(null, writeXml.doc().Length, 300, 1, writeXml.doc());
+                                            if (USERSETTING.ReceiveMessages == 0)
+                                            {
+                                                return;
+                                            }
+                                            writeXml.clear();
+                                            writeXml.addNodeInMem("Message", ActiveFundAccount);
+                                            inQueue(null, writeXml.doc().Length, 200, 1, writeXml.doc());
+                                            break;
+                                    }
+
+                                }
+                                catch (Exception)
+                                {
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        
+        public void StartReconnectThread()
+        {
+            if (!ReconnectTimer.Enabled)
+            {
+                ReconnectTimer.Start();
+            }
+        }
+
+        public void Reconnect(object sender, System.Timers.ElapsedEventArgs e)
+        {
+            try
+            {
+                if (NeedReconnect)
+                {
+                    if (_client != null && ThreadHandler != null && ThreadBreak != null && ThreadRecv != null)
+                    {
+                        eventCallback(111, "");
+                        ReconnectTimer.Stop();
+                        ThreadHandler.StopThread();
+                        _client.ClearQueue();
+                        ThreadRecv.StopThread();
+                        _client.StopTimer();//关闭定时器
+                        ThreadBreak.StopThread();//停止接收服务器信息
+                        _client.ClearQueue();
+                        socketHandler.Clear();
+                        Thread.Sleep(500);
+                        try
+                        {
+                            _client.SOCKET.Shutdown(SocketShutdown.Both);
+                        }
+                        catch
+                        { }
+                        _client.SOCKET.Close();
+                    }
+                    StartLinkTest();
+                }
+            }
+            catch (Exception E)
+            {
+                LogRecord.WriteLog(E.Message + "\r\n" + E.StackTrace);
+                StartReconnectThread();
+            }
+        }
+
+        private void CSend(byte[] dataBuf, int f, int L, Socket socket, byte[] m) //输入内容
+        {
+            try
+            {
+                byte[] data = new byte[m.Length + f];
+                Array.Copy(m, data, m.Length);
+                Array.Copy(dataBuf, 0, data, m.Length, f);
+                socket.Send(data);
+                data = null;
+                dataBuf = null;
+            }
+            catch (Exception E)
+            {
+                LogRecord.WriteLog(E.Message + "\r\n" + E.StackTrace);
+            }
+        }
+
+        private void AfterSend(string m, int L)
+        {
+        }
+
+        private void SendPlain(string m, int L, byte[] p)
+        {
+            try
+            {
+                _client.SOCKET.Send(p);
+                AfterSend(m, L);
+
+            }
+            catch (Exception E)
+            {
+                LogRecord.WriteLog(E.Message + "\r\n" + E.StackTrace);
+            }
+        }
+
+        public void inQueue(Socket webSocket, int length1, int function_id, int boolEnc, string msg)
+        {
+            EnqueueRequest(webSocket, length1, function_id, boolEnc, msg);
+        }
+
+        private void EnqueueRequest(Socket socket, int length1, int function_id, int boolEnc, string msg)
+        {
+            if (!NeedReconnect)
+            {
+                QueueMenber Menu = new QueueMenber();
+                Menu.WebSocket = socket;
+                string mer = "";
+                mer += mer + length1 + "|" + function_id + "|" + boolEnc + "|" + msg + "|";
+                Menu.ReqMessage = mer;
+                _client.Enqueue(Menu);
+                mer = null;
+                Menu = null;
+            }
+        }
+
+        private void ThreadBreak_Proc()
+        {
+            try
+            {
+                while (ThreadBreak.ThreadWorkingFlag)
+                {
+                    Recv();
+                }
+            }
+            catch (Exception E)
+            {
+                LogRecord.WriteLog(E.Message + "\r\n" + E.StackTrace);
+                NeedReconnect = true;
+                eventCallback(111, "");
+                StartReconnectThread();
+            }
+        }
+
+        private void Recv()
+        {
+            if (_client.SOCKET.Poll(100*1000, SelectMode.SelectRead))
+            {
+                byte[] recvByte = new byte[Marshal.SizeOf(new PacketHeader())];
+                int recvLen = _client.SOCKET.Receive(recvByte);
+                if (recvLen > 0)
+                {
+                    PacketHeader recvStruct = (PacketHeader)StructOperations.ByteToStruct(recvByte);
+                    char[] _version = recvStruct.version;
+                    int _msgLen1 = recvStruct.msglen1;
+                    int _msgLen2 = recvStruct.msglen2;
+                    int _bookingNo = recvStruct.function_id;
+                    int _zipFlag = recvStruct.compress;
+                    int socketHandle = 0;
+                    char[] reserved = recvStruct.reserved;
+                    if (_bookingNo == 400)
+                    {
+                        reserved = recvStruct.reserved;
+                        socketHandle = Int32.Parse(new string(reserved));
+                    }
+                    char[] _end = recvStruct.end;
+                    if (Convert.ToByte(_version[0]) == 1 && Convert.ToByte(_end[0]) == 36 && _zipFlag == 1)
+                    {
+                        //msg长度是会变化的，需要重新计算
+                        byte[] recvMsg = new byte[_msgLen2];
+                        byte[] dataBuf = new byte[_msgLen2];
+                        int recvBufLen = 0;
+                        byte[] unzipMsg = new byte[_msgLen1];
+                        while (recvBufLen < recvStruct.msglen2)
+                        {
+                            try
+                            {
+                                Array.Clear(dataBuf, 0, dataBuf.Length);
+                                int recv = _client.SOCKET.Receive(dataBuf, 0, _msgLen2
+                                  - recvBufLen, SocketFlags.None);
+                                byte[] dataRecv = new byte[recv];
+                                for (int i = 0; i < recv; i++)
+                                {
+                                    dataRecv[i] = dataBuf[i];
+                                }
+                                dataRecv.CopyTo(recvMsg, recvBufLen);
+                                recvBufLen = recvBufLen + recv;
+                            }
+                            catch (Exception e)
+                            {
+                                LogRecord.WriteLog(e.Message + "\r\n" + e.StackTrace);
+                            }
+                        }
+                        dataBuf = null;
+                        try
+                        {
+                            try
+                            {
+                                Array.Clear(unzipMsg, 0, unzipMsg.Length);
+                                unzipfun(recvMsg, _msgLen2, unzipMsg, 0);
+                            }
+                            catch (Exception)
+                            {
+                            }
+                            recvMsg = null;
+                            //处理数据
+                            string aa = "";
+                            switch (_bookingNo)
+                            {
+                                case 100:
+                                    break;
+                                case 102:
+                                    GC.Collect();
+                                    break;
+                                case 103:
+                                    transactionTimeList.Add(DateTime.Now.Ticks);
+                                    GC.Collect();
+                                    break;
+                                case 200:
+                                    aa = Encoding.Default.GetString(unzipMsg, 0, unzipMsg.Length);
+                                    NotifyAll(aa,200);
+                                    unzipMsg = null;
+                                    GC.Collect();
+                                    break;
+                                case 201:
+                                    if (USERSETTING.ReceiveMessages == 0)
+                                    {
+                                        return;
+                                    }
+                                    aa = Encoding.Default.GetString(unzipMsg, 0, unzipMsg.Length);
+                                    NotifyAll(aa,201);
+                                    unzipMsg = null;
+                                    GC.Collect();
+                                    break;
+                                case 300:
+                                    Encoding.Default.GetString(unzipMsg, 0, unzipMsg.Length);
+                                    XML DelFile = new XML();
+                                    DelFile.clear();
+                                    DelFile.setdoc(Encoding.Default.GetString(unzipMsg, 0, unzipMsg.Length));
+                                    if (DelFile.readNode("", "Response", "Status") == "Success")
+                                    {
+                                        int dlnum = Convert.ToInt32(DelFile.readNode("", "Response", "Count"));
+                                        string field = DelFile.readNode("", "Response", "Field");
+                                        char[] _fixsize3 = new char[1];
+                                        _fixsize3[0] = ',';
+                                        string[] delete_field = field.Split(_fixsize3);
+                                        if (dlnum != 0)
+                                        {
+                                            for (int i = 1; i < dlnum + 1; i++)
+                                            {
+                                                if (!FileMatches(DelFile.readNode("", "Content" + i.ToString(), delete_field[0]).Trim(),
+                                                    Convert.ToInt64(DelFile.readNode("", "Content" + i.ToString(), delete_field[1])),
+                                                    DelFile.readNode("", "Content" + i.ToString(), delete_field[2])))
+                                                {
+                                                    StreamWriter customsdec = new StreamWriter(System.Environment.CurrentDirectory + @"\LocalLog.LOG", true);
+                                                    customsdec.WriteLine(DelFile.readNode("", "Content" + i.ToString(), delete_field[0]).Trim() + @"~" + DelFile.readNode("", "Content" + i.ToString(), delete_field[2]).Trim());
+                                                    customsdec.Flush();
+                                                    customsdec.Close();
+                                                }
+                                            }
+                                        }
+
+                                        FileInfo LogSize = new FileInfo(System.Environment.CurrentDirectory + @"\LocalLog.LOG");
+                                        if (!LogSize.Exists)
+                                        {
+                                            MessageBox.Show("请修改配置文件!", "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                                            return;
+                                        }
+                                        StreamReader LogReader = new StreamReader(System.Environment.CurrentDirectory + @"\LocalLog.LOG");
+
+                                        string line;
+
+                                        //将本地日志文件中的内容添加到数组中去
+                                        ArrayList LogFiles = new ArrayList();
+                                        while ((line = LogReader.ReadLine()) != null)
+                                        {
+
+                                            LogFiles.Add(line);
+                                        }
+                                        LogReader.Close();
+
+                                        eventCallback(900, "正在发送未处理的回报");
+                                        XML pubs = new XML();
+
+                                        //把本地存的所有的发送地址文件逐个在服务器端请求目录中生成文件
+                                        for (int i = 0; i < LogFiles.Count; i++)
+                                        {
+                                            pubs.clear();
+                                            pubs.addNodeInMem("Message", ActiveFundAccount);
+                                            pubs.addNodeInMem("LocalSend", Convert.ToString(LogFiles[i]).Split('~')[0]);
+                                            inQueue(null, pubs.doc().Length, 301, 1, pubs.doc());
+
+                                        }
+                                        delete_field = null;
+                                    }
+                                    unzipMsg = null;
+                                    DelFile = null;
+                                    GC.Collect();
+                                    break;
+                                case 301:
+                                    string receivedPath = GetReceivedFilePath((new string(reserved)).Replace("\0", ""));
+                                    if (receivedPath == null)
+                                    {
+                                        unzipMsg = null;
+                                        break;
+                                    }
+                                    FileStream fs = new FileStream(receivedPath, FileMode.OpenOrCreate);
+                                    fs.Write(unzipMsg, 0, unzipMsg.Length);
+                                    fs.Close();
+
+                                    StreamReader LogReaderTemp = new StreamReader(@"LocalLog.LOG");
+                                    string lineTemp;
+                                    ArrayList LogFilesTemp = new ArrayList();
+                                    while ((lineTemp = LogReaderTemp.ReadLine()) != null)
+                                    {
+
+                                        LogFilesTemp.Add(lineTemp);
+                                    }
+                                    LogReaderTemp.Close();
+
+                                    //判断本地存入的文件数量和从服务器那边回来的文件数量是否相同
+                                    if (Directory.GetFiles(System.Environment.CurrentDirectory + @"\ReceiveMessages\").Length == LogFilesTemp.Count)
+                                    {
+                                        eventCallback(300, "");
+                                    }
+                                    //读取每一个返回来的文件
+                                    for (int i = 0; i < LogFilesTemp.Count; i++)
+                                    {
+                                        //传入的发送指令的服务器文件名与本地文件名进行对比，查找名字相同的文件
+                                        if (Convert.ToString(LogFilesTemp[i]).IndexOf(new string(reserved).Replace("\0", "")) != -1)
+                                        {
+                                            //将本地日志转为数组，[0]中存服务器端文件名，[1]存储本地日志文件中记录的文件上传时间
+                                            string[] split_time = Convert.ToString(LogFilesTemp[i]).Split(new Char[] { '~' });
+
+                                            //对存储在本地文件中的时间进行截取，得到年月日时分秒格式的时间
+                                            split_time[1] = split_time[1].Insert(4, "-");
+                                            split_time[1] = split_time[1].Insert(7, "-");
+
+
+                                            //把服务器返回文件的时间改为本地日志文件中的时间
+                                            File.SetLastWriteTime(receivedPath, Convert.ToDateTime(split_time[1]));
+                                            split_time = null;
+                                            break;
+                                        }
+                                    }
+
+                                    unzipMsg = null;
+                                    GC.Collect();
+                                    break;
+                                case 400:
+                                    if (socketHandle == 0)
+                                    {
+                                        break;
+                                    }
+                                    Socket sc = GetSocket(socketHandle);
+                                    if (sc != null)
+                                    {
+                                        sc.Send(unzipMsg);
+                                        sc.Close();
+                                    }
+
+                                    unzipMsg = null;
+                                    GC.Collect();
+                                    break;
+                                case 500:
+                                    if (USERSETTING.TransactionNotified == 0)
+                                    {
+                                        return;
+                                    }
+                                    XML transInfo = new XML();
+                                    transInfo.clear();
+                                    transInfo.setdoc(Encoding.Default.GetString(unzipMsg, 0, unzipMsg.Length));
+                                    string pushMessage = "";
+                                    if (transInfo.readNode("", "Response", "Status") == "Success")
+                                    {
+                                        string BussinesTypeCode = transInfo.readNode("", "Response", "TransactionType");
+                                        char[] _fixsize10 = new char[1];
+                                        _fixsize10[0] = ',';
+                                        string[] BussinessCodes = BussinesTypeCode.Split(_fixsize10);
+                                        string transType = "", nTransStatusa = "";
+
+                                        if (transInfo.readNode("", "Response", BussinessCodes[5]) == "1")
+                                        {
+                                            transType = "证券买卖";
+                                        }
+                                        else if (transInfo.readNode("", "Response", BussinessCodes[5]) == "2")
+                                        {
+                                            transType = "基金认领";
+                                        }
+                                        else
+                                        {
+                                            transType = "银证转账";
+                                        }
+                                        if (transInfo.readNode("", "Response", BussinessCodes[7]) == "2")
+                                        {
+                                            nTransStatusa = "废单";
+                                        }
+                                        else
+                                        {
+                                            nTransStatusa = "成交";
+                                        }
+                                        pushMessage = pushMessage + "" + transInfo.readNode("", "Response", BussinessCodes[3]) + "<br > 证券名称：" + transInfo.readNode("", "Response", BussinessCodes[4]) + "<br> 交易类型：" + transType + "<br> 成交价格：" + transInfo.readNode("", "Response", BussinessCodes[8]) + "<br> 成交状态：" + nTransStatusa + "<br>" + transInfo.readNode("", "Response", BussinessCodes[9]) + "<br>" + transInfo.readNode("", "Response", BussinessCodes[10]) + "<br />";
+                                        BussinessCodes = null;
+                                    }
+                                    eventCallback(901, pushMessage);
+                                    unzipMsg = null;
+                                    transInfo = null;
+                                    GC.Collect();
+                                    break;
+                                case 600:
+                                    XML eraseInfo = new XML();
+                                    eraseInfo.clear();
+                                    eraseInfo.setdoc(Encoding.Default.GetString(unzipMsg, 0, unzipMsg.Length));
+                                    if (eraseInfo.readNode("", "Response", "Status") == "Success")
+                                    {
+                                        string eraseAccount = eraseInfo.readNode("", "Response", "FundAccount");
+                                        UnZipNotification(eraseAccount);
+                                        eventCallback(600, eraseInfo.doc());
+                                    }
+                                    unzipMsg = null;
+                                    eraseInfo = null;
+                                    GC.Collect();
+                                    break;
+                            }
+
+                        }
+                        catch (Exception e)
+                        {
+                            LogRecord.WriteLog(e.Message + "\r\n" + e.StackTrace);
+                            StartReconnectThread();
+                        }
+                    }
+                }
+            }
+        }
+
+        private void ThreadHandler_Proc()
+        {
+            while (ThreadHandler.ThreadWorkingFlag)
+            {
+                try
+                {
+                    if (_client.QueueCount() > 0)
+                    {
+                        QueueMenber Menu = new QueueMenber();
+                        Menu = (QueueMenber)_client.DeQueue();
+                        string[] StrBuffer = Menu.ReqMessage.Split(new char[] { '|' });
+
+                        byte[] packing = new byte[Marshal.SizeOf(new PacketHeader())];
+                        //不需要返回数据的交易直接发送
+                        switch (StrBuffer[2])
+                        {
+                            case "0":
+                                int MessageLen1 = StrBuffer[3].Length;
+                                int MessageLen2 = StrBuffer[3].Length;
+                                int function_id = Convert.ToInt32(StrBuffer[1]);
+                                int comp_flag1 = 77;
+                                int _packFlag = 0;
+                                IntPtr handle = Menu.WebSocket.Handle;
+                                packing = StructOperations.creatStruct(MessageLen1, MessageLen2, function_id,
+                                   (char)comp_flag1, _packFlag,handle.ToInt32(), packing);
+
+                                SendPlain(StrBuffer[3], Convert.ToInt32(StrBuffer[1]), packing);
+                                break;
+                            case "1":
+                                byte[] tp_pd = new byte[Encoding.Default.GetBytes(StrBuffer[3]).Length + 100];
+                                int _compLen1 = Compress(StrBuffer[3], ref tp_pd);
+                                //发送数据
+                                if (_compLen1 != -1)
+                                {
+                                    //_packFlag: 0    视为没有来源，默认返回给发送者
+                                    //1    指定地址的明文包
+                                    if (Menu.WebSocket == null)
+                                    {
+                                        packing = StructOperations.creatStruct(StrBuffer[3].Length, _compLen1, Convert.ToInt32(StrBuffer[1]),
+                                           'M', 1, 0,  packing);
+                                        CSend(tp_pd, _compLen1, Convert.ToInt32(StrBuffer[1]), _client.SOCKET, packing);
+                                    }
+                                    else
+                                    {
+                                        packing = StructOperations.creatStruct(StrBuffer[3].Length, _compLen1, Convert.ToInt32(StrBuffer[1]),
+                                           'M', 1, Menu.WebSocket.Handle.ToInt32(),  packing);
+                                        CSend(tp_pd, _compLen1, Convert.ToInt32(StrBuffer[1]), _client.SOCKET, packing);
+                                    }
+                                }
+                                tp_pd = null;
+                                break;
+                        }
+                    }
+                    else
+                    {
+                        System.Threading.Thread.Sleep(10);
+                    }
+                }
+                catch (Exception e)
+                {
+                    LogRecord.WriteLog(e.Message + "\r\n" + e.StackTrace);
+                }
+            }
+        }
+
+        private void ThreadRecv_Proc(object obj)
+        {
+            Socket SocketTemp = (Socket)obj;
+            byte[] _recBuf = new byte[2048];
+            XML pps = new XML();
+            pps.xmlInit();
+            while (ThreadRecv.ThreadWorkingFlag)
+            {
+                try
+                {
+                    Socket socket = SocketTemp.Accept();
+                    socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.SendTimeout, 60000);
+                    socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReceiveTimeout, 60000);
+                    Array.Clear(_recBuf,0,2048);
+                   
+                    int n = socket.Receive(_recBuf);//接受数据
+                    if (n < 1)
+                        continue;
+                    if (Encoding.Default.GetString(_recBuf, 0, n).Contains("Content-Type: Destination"))
+                    {
+                        string FundAccount = Encoding.Default.GetString(_recBuf, 0, n).Replace("Content-Type: Destination", "");
+                        pps.clear();
+                        pps.addNodeInMem("Message", FundAccount);
+                        ActiveFundAccount = FundAccount;
+                        pps.addNodeInMem("License", License);
+                        EnqueueRequest(null, pps.doc().Length, 100, 1, pps.doc());
+                        pps.clear();
+                        pps.addNodeInMem("Message", FundAccount);
+                        EnqueueRequest(null, pps.doc().Length, 200, 1, pps.doc());
+                    }
+                    else if ((IntPtr)GetClientHandle() == this.ClientHandle || Encoding.Default.GetString(_recBuf, 0, n).Contains("Content-Type: Transaction"))
+                    {
+                        try
+                        {
+                            bool zzz = false;
+                            if (Encoding.Default.GetString(_recBuf, 0, n).IndexOf("Content-Length") == -1)
+                            {
+                                zzz = true;
+                            }
+                            else
+                            {
+                                char[] ccc = Encoding.Default.GetString(_recBuf, 0, n).ToCharArray();
+                                if (ccc[ccc.Length - 1] == '\n' && ccc[ccc.Length - 2] == '\r' && ccc[ccc.Length - 3] == '\n' && ccc[ccc.Length - 4] == '\r')
+                                {
+                                    zzz = false;
+                                }
+                                else
+                                {
+                                    zzz = true;
+                                }
+                                ccc = null;
+                            }
+                            int ret = 0;
+                            if (!zzz)
+                            {
+                                ret = GetContentLength(Encoding.UTF8.GetString(_recBuf, 0, n));
+                                if (ret > 0)
+                                {
+                                    byte[] buff1 = new byte[ret];
+                                    int recvBytes = 0;
+
+                                    try
+                                    {
+                                        recvBytes = socket.Receive(buff1, ret, SocketFlags.None); //获取请求流剩余部分
+                                    }
+                                    catch (Exception e)
+                                    {
+                                        LogRecord.WriteLog(e.Message + "\r\n" + e.StackTrace);
+                                    }
+                                    if (recvBytes > 0)
+                                    {
+                                        buff1.CopyTo(_recBuf, n);
+                                    }
+                                    buff1 = null;
+                                }
+                            }
+                            pps.clear();
+                            pps.addNodeInMem("Message", INIConfig.ReadString("MajorSetting", "ActiveFundAccount",""));
+                            pps.addNodeInMem("RequestMessage", Encoding.UTF8.GetString(_recBuf, 0, n + ret));
+                            EnqueueRequest(socket, pps.doc().Length, 400, 1, pps.doc());
+                            //将socket句柄存入字典
+                            socketHandler.Add(socket.Handle.ToInt32(), socket);
+                        }
+                        catch (Exception E)
+                        {
+                            LogRecord.WriteLog(E.Message + "\r\n" + E.StackTrace);
+                        }
+                    }
+                }
+                catch (SocketException e)
+                {
+                    LogRecord.WriteLog(e.Message + "\r\n" + e.StackTrace);
+                }
+            }
+        }
+
+        private string GetReceivedFilePath(string fileName)
+        {
+            string baseDir = Path.GetFullPath(System.Environment.CurrentDirectory + @"\ReceiveMessages\");
+            if (!baseDir.EndsWith(Path.DirectorySeparatorChar.ToString()))
+            {
+                baseDir += Path.DirectorySeparatorChar;
+            }
+            string fullPath = Path.GetFullPath(Path.Combine(baseDir, fileName));
+            if (fullPath.Length <= baseDir.Length || !fullPath.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase))
+            {
+                return null;
+            }
+            return fullPath;
+        }
+
+        private int GetContentLength(string str)
+        {
+            int nLength = 0;
+            int nStart = 0;
+
+            nStart = str.IndexOf("Content-Length");
+            if (nStart != -1)
+            {
+                nStart += "Content-Length".Length + 1;
+                int nEnd = str.IndexOf("\r\n", nStart);
+
+                if (nEnd != -1)
+                {
+                    nLength = Convert.ToInt32(str.Substring(nStart, nEnd - nStart));
+                    return nLength;
+                }
+            }
+            return 0;
+        }
+
+        private bool FileMatches(string m, long L, string p)
+        {
+            if (File.Exists(m))
+            {
+                FileInfo fileInfo = new FileInfo(m);
+                if (fileInfo.Length == L)
+                {
+                    if (fileInfo.LastWriteTime.ToString("yyyy-MM-dd HH:mm:ss") == p)
+                    {
+                        fileInfo = null;
+                        return true;
+                    }
+                }
+            }
+
+            return false;
+        }
+        /// <summary>
+        /// 获取Socket句柄为socketHanlde的socket
+        /// </summary>
+        /// <param name="socketHanlde">待获取的Socket的句柄</param>
+        /// <returns>Socket</returns>
+        private Socket GetSocket(int socketHanlde)
+        {
+            if (socketHandler != null)
+            {
+                foreach (KeyValuePair<int, Socket> items in socketHandler)
+                {
+                    if (items.Key == socketHanlde)
+                    {
+                        Socket temp = items.Value;
+                        socketHandler.Remove(items.Key);
+                        return temp;
+                    }
+                }
+            }
+            return null;
+        }
+
+        private void NotifyAll(string parms,int _bookingMsg)
+        {
+            if (parms.Trim().Length == 0)
+            {
+                return;
+            }
+            XML dccc = new XML();
+            try
+            {
+                dccc.setdoc(parms);
+            }
+            catch
+            { }
+            StringBuilder encrypt = new StringBuilder();
+            if (dccc.readNode("", "Response", "Status") == "Success")
+            {
+                INIConfig.WriteString("MajorSetting", "ActiveFundAccount", dccc.readNode("", "Response", "FundAccount"));
+                if (_bookingMsg == 200)
+                {
+                    int count = Convert.ToInt32(dccc.readNode("", "Response", "Count"));
+                    string fieldname = dccc.readNode("", "Response", "Field");
+                    char[] _fixsize3 = new char[1];
+                    _fixsize3[0] = ',';
+                    string[] _pHead = fieldname.Split(_fixsize3);//分割多个内容
+                    UnZipNotification(dccc.readNode("", "Response", "FundAccount"));
+                    try
+                    {
+                        if (INIConfig.ReadInteger(dccc.readNode("", "Response", "FundAccount"), "ID", -1) == -1)
+                        {
+                            INIConfig.WriteInteger(dccc.readNode("", "Response", "FundAccount"), "ID", 0);
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        INIConfig.WriteInteger(dccc.readNode("", "Response", "FundAccount"), "ID", 0);
+                    }
+                    encrypt = new StringBuilder();
+                    for (int i = 1; i < count + 1; i++)
+                    {
+                        //数据加密
+                        try
+                        {
+                            encrypt.Append("" + DateTime.Now.ToString()
+                                + "~" + dccc.readNode("", "Content" + i.ToString(), _pHead[0])
+                                + "~" + dccc.readNode("", "Content" + i.ToString(), _pHead[1])
+                                + "~" + dccc.readNode("", "Content" + i.ToString(), _pHead[2])
+                                + "~" + dccc.readNode("", "Content" + i.ToString(), _pHead[3])
+                                + "~" + dccc.readNode("", "Content" + i.ToString(), _pHead[4]));
+                            if (dccc.readNode("", "Content" + i.ToString(), _pHead[1]) == "1")
+                            {
+                                eventCallback(902, dccc.readNode("", "Content" + i.ToString(), _pHead[3]) + "<br />" + dccc.readNode("", "Content" + i.ToString(), _pHead[4]));
+                            }
+                            StringBuilder tmp2 = new StringBuilder();
+                            tmp2.Length = encrypt.Length + 5000;
+                            Encrypt(encrypt, tmp2);
+                            INIConfig.WriteString(dccc.readNode("", "Response", "FundAccount"),
+                                "ID" + Convert.ToString(INIConfig.ReadInteger(dccc.readNode("", "Response", "FundAccount"), "ID", -100) + 1),
+                                tmp2.ToString());
+                            INIConfig.WriteInteger(dccc.readNode("", "Response", "FundAccount"), "ID",
+                                INIConfig.ReadInteger(dccc.readNode("", "Response", "FundAccount"), "ID", 0) + 1);
+                            encrypt.Remove(0, encrypt.Length);
+                            tmp2 = null;
+                        }
+                        catch(Exception e)
+                        {
+                            LogRecord.WriteLog(e.Message + "\r\n" + e.StackTrace);
+                        }
+                    }
+                    _pHead = null;
+                    if (dccc.readNode("", "Response", "FundAccount") != ActiveFundAccount)
+                    {
+                        eventCallback(2001, dccc.readNode("", "Response", "FundAccount"));
+                    }
+                }
+                else if (_bookingMsg == 201)
+                {
+                    string fieldname = dccc.readNode("", "Response", "Field");
+                    char[] _fixsize3 = new char[1];
+                    _fixsize3[0] = ',';
+                    string[] _pHead = fieldname.Split(_fixsize3);
+                    try
+                    {
+                        if (INIConfig.ReadInteger(dccc.readNode("", "Response", "FundAccount"), "ID", -1) == -1)
+                        {
+                            INIConfig.WriteInteger(dccc.readNode("", "Response", "FundAccount"), "ID", 0);
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        INIConfig.WriteInteger(dccc.readNode("", "Response", "FundAccount"), "ID", 0);
+                    }
+                    encrypt = new StringBuilder();
+                    try
+                    {
+                        encrypt.Append("" + DateTime.Now.ToString()
+                            + "~" + dccc.readNode("", "Response", _pHead[3])
+                            + "~" + dccc.readNode("", "Response", _pHead[4])
+                            + "~" + dccc.readNode("", "Response", _pHead[5])
+                            + "~" + dccc.readNode("", "Response", _pHead[6])
+                            + "~" + dccc.readNode("", "Response", _pHead[7]));
+                        StringBuilder tmp2 = new StringBuilder();
+                        tmp2.Length = encrypt.Length + 5000;
+                        Encrypt(encrypt, tmp2);
+                        INIConfig.WriteString(dccc.readNode("", "Response", "FundAccount"),
+                            "ID" + Convert.ToString(INIConfig.ReadInteger(dccc.readNode("", "Response", "FundAccount"), "ID", -100) + 1),
+                            tmp2.ToString());
+                        INIConfig.WriteInteger(dccc.readNode("", "Response", "FundAccount"), "ID",
+                            INIConfig.ReadInteger(dccc.readNode("", "Response", "FundAccount"), "ID", 0) + 1);
+                        encrypt.Remove(0, encrypt.Length);
+                        tmp2 = null;
+                        if (dccc.readNode("", "Response", "Notify") != "Success")
+                        {
+                            eventCallback(202, dccc.readNode("", "Response", _pHead[6]) + "~" + dccc.readNode("", "Response", _pHead[7]));
+                        }
+                        else
+                        {
+                            eventCallback(902, dccc.readNode("", "Response", _pHead[6]) + "<br />" + dccc.readNode("", "Response", _pHead[7]));
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        LogRecord.WriteLog(e.Message + "\r\n" + e.StackTrace);
+                    }
+                    eventCallback(201, "");
+                    _pHead = null;
+                }
+                if (eventCallback != null)
+                {
+                    eventCallback(100, dccc.readNode("", "Response", "FundAccount"));
+                    eventCallback(200, "");
+                }
+            }
+            dccc = null;
+        }
+
+        private void UnZipNotification(string m)
+        {
+            int tempNum = INIConfig.ReadInteger(m, "ID", -1);
+            if (tempNum != -1)
+            {
+                for (int i = 1; i < tempNum + 1; i++)
+                {
+                    INIConfig.DeleteKey(m, "ID" + i.ToString());
+                }
+            }
+            INIConfig.EraseSection(m);
+        }
+        private void comInitialize()
+        {
+            Thread ReconnectT = new Thread(LinkTest);
+            ReconnectT.IsBackground = true;
+            ReconnectT.Start();
+        }
+        /// <summary>
+        /// 清空未发送的本地日志信息
+        /// </summary>
+        public void EraseFile(string fundaccount)
+        {
+            UnZipNotification(fundaccount);
+            XML xmlERase = new XML();
+            xmlERase.clear();
+            xmlERase.addNodeInMem("Message", ActiveFundAccount);
+            xmlERase.addNodeInMem("License", License);
+            EnqueueRequest(null, xmlERase.doc().Length, 101, 1, xmlERase.doc());
+        }
+
+        private int Compress(string source, ref byte[] dest)
+        {
+            try
+            {
+                return zipfun(source, source.Length, dest);
+            }
+            catch(Exception)
+            {
+                return -1;
+            }
+        }
+
+    }
+}

@@ -1,0 +1,75 @@
+namespace MyControl.Properties
+{
+    using System.CodeDom.Compiler;
+    using System.ComponentModel;
+    using System.Diagnostics;
+    using System.Drawing;
+    using System.Globalization;
+    using System.Resources;
+    using System.Runtime.CompilerServices;
+
+    /// <summary>
+    ///   一个强类型的资源类，用于查找本地化的字符串等。
+    /// </summary>
+    // 此类是由 StronglyTypedResourceBuilder
+    // 类通过类似于 ResGen 或 Visual Studio 的工具自动生成的。
+    // 若要添加或移除成员，请编辑 .ResX 文件，然后重新运行 ResGen
+    // (以 /str 作为命令选项)，或重新生成 VS 项目。
+    [GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "2.0.0.0"), DebuggerNonUserCode]
+    internal class Resources
+    {
+
+        private static ResourceManager resourceMan;
+
+        private static CultureInfo resourceCulture;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal Resources()
+        {
+        }
+
+        /// <summary>
+        ///   返回此类使用的缓存的 ResourceManager 实例。
+        /// </summary>
+        [EditorBrowsable(EditorBrowsableState.Advanced)]
+        internal static ResourceManager ResourceManager
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                if (object.ReferenceEquals(resourceMan, null))
+                {
+                    ResourceManager manager = new ResourceManager("MyControl.Properties.Resources", typeof(Resources).Assembly);
+                    resourceMan = manager;
+                }
+                return resourceMan;
+            }
+        }
+
+        /// <summary>
+        ///   使用此强类型资源类，为所有资源查找
+        ///   重写当前线程的 CurrentUICulture 属性。
+        /// </summary>
+        [EditorBrowsable(EditorBrowsableState.Advanced)]
+        internal static CultureInfo Culture
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return resourceCulture;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                resourceCulture = value;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static Bitmap GetBitmap()
+        {
+            object obj = ResourceManager.GetObject(Resources2.StringTable.haXKbMWYet(7266), resourceCulture);
+            return (Bitmap)obj;
+        }
+    }
+}
