@@ -255,7 +255,7 @@ namespace Communication
             {
                 return;
             }
-            int count = Convert.ToInt32(CLIENTXML.readAttribute(CLIENTXMLPATH, "//NetConnection//DealServer", "Count", "0"));
+            int count = Convert.ToInt32(CLIENTXML.readAttribute(CLIENTXMLPATH, "//NetConnection//DealServer", "Count", "DefaultValue"));
             int[] testResult = new int[count];
             for (int i = 1; i < count + 1; i++)
             {

@@ -511,6 +511,30 @@ namespace Communication
                 return false;
             }
         }
+        public bool AddToTheQueue()
+        {
+            throw new NotSupportedException();
+        }
+        public bool ClearResources()
+        {
+            throw new NotSupportedException();
+        }
+        public bool SocketConnect()
+        {
+            throw new NotSupportedException();
+        }
+        public bool SocketListen()
+        {
+            throw new NotSupportedException();
+        }
+        public bool SocketRecoonet()
+        {
+            throw new NotSupportedException();
+        }
+        public bool SocketSendBytes()
+        {
+            throw new NotSupportedException();
+        }
         public MySocket()
         {
             this.HasATimerToSendHeartBreak = false;

@@ -7,3 +7,13 @@ namespace MyControl
     /// </summary>
     public delegate void UpDownButtonPaintEventHandler(object sender, UpDownButtonPaintEventArgs e);
 }
+
+namespace MyControl
+{
+    /// <summary>
+    /// 微调按钮绘制事件参数
+    /// </summary>
+    public class UpDownButtonPaintEventArgs : System.EventArgs
+    {
+    }
+}

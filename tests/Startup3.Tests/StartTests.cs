@@ -1,0 +1,75 @@
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Communication;
+using Xunit;
+
+namespace Startup3.Tests
+{
+    public class StartTests
+    {
+        public StartTests()
+        {
+            WorkDir.Enter();
+        }
+
+        [Fact]
+        public void IniGivesDefaultsAndWritesReadsDeletesErases()
+        {
+            string file = Path.Combine(WorkDir.Path, "ini-test.ini");
+            Iniconfig ini = new Iniconfig(file);
+            Assert.Equal("无", ini.ReadString("A", "k", "无"));
+            Assert.Equal(-1, ini.ReadInteger("A", "k", -1));
+            ini.WriteString("A", "k", "v");
+            ini.WriteInteger("B", "ID", 3);
+            ini.WriteString("A", "k2", "x=y");
+            Assert.Equal("无", ini.ReadString("C", "k", "无"));
+            Assert.Equal("无", ini.ReadString("A", "x", "无"));
+            Assert.Equal("v", ini.ReadString("a", "K", ""));
+            Assert.Equal("x=y", ini.ReadString("A", "k2", ""));
+            Assert.Equal(3, ini.ReadInteger("B", "ID", -1));
+            ini.WriteString("A", "k", "w");
+            Assert.Equal("w", ini.ReadString("A", "k", ""));
+            ini.DeleteKey("A", "k");
+            Assert.Equal("无", ini.ReadString("A", "k", "无"));
+            Assert.Equal("x=y", ini.ReadString("A", "k2", ""));
+            ini.EraseSection("A");
+            Assert.Equal("无", ini.ReadString("A", "k2", "无"));
+            Assert.Equal(new[] { "[B]", "ID=3" }, File.ReadAllLines(file));
+        }
+
+        [Fact]
+        public void LogIsWrittenAndCleared()
+        {
+            string file = Path.Combine(WorkDir.Path, "LogRecord", "logfile.txt");
+            Assert.True(LogRecord.WriteLog("日志测试"));
+            Assert.Contains("日志测试", File.ReadAllText(file));
+            Assert.True(LogRecord.ClearLog());
+            Assert.False(File.Exists(file));
+        }
+
+        [Fact]
+        public void MainWindowStartsWithCalendar()
+        {
+            string log = Path.Combine(WorkDir.Path, "LogRecord", "logfile.txt");
+            LogRecord.ClearLog();
+            using (windows.windowsI window = new windows.windowsI("8080"))
+            {
+                window.Show();
+                Application.DoEvents();
+                MyControl.VistaCalendar calendar = window.Controls.OfType<MyControl.VistaCalendar>().Single();
+                Assert.True(calendar.Visible);
+                Assert.Contains("8080", window.Text);
+                //日历的背景图画在控件中央
+                using (Bitmap shot = new Bitmap(calendar.Width, calendar.Height))
+                {
+                    calendar.DrawToBitmap(shot, new Rectangle(0, 0, shot.Width, shot.Height));
+                    Color middle = shot.GetPixel(shot.Width / 2, 5 + (shot.Height - 135) / 2);
+                    Assert.True(middle.B > middle.R, middle.ToString());
+                }
+                Assert.False(File.Exists(log));
+            }
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+using Xunit;
+
+//程序的路径在类型第一次使用时由工作目录确定，测试不能并行
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Startup3.Tests
+{
+    /// <summary>
+    /// 所有测试共用的临时工作目录，带程序自己的数据文件
+    /// </summary>
+    static class WorkDir
+    {
+        public static readonly string Path;
+
+        static WorkDir()
+        {
+            Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Startup3.Tests." + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(System.IO.Path.Combine(Path, "ReceiveMessages"));
+            foreach (string name in new[] { "ClientSetting.xml", "Configuration.xml", "LocalLog.LOG" })
+            {
+                File.Copy(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name), System.IO.Path.Combine(Path, name));
+            }
+            Environment.CurrentDirectory = Path;
+        }
+
+        public static void Enter()
+        {
+            Environment.CurrentDirectory = Path;
+        }
+    }
+}
