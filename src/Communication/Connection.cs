@@ -366,7 +366,7 @@ namespace Communication
                                     try
                                     {
                                         Array.Clear(unzipMsg, 0, unzipMsg.Length);
-                                        unzipfun(recvMsg, _msgLen2, unzipMsg, 0);
+                                        unzipfun(recvMsg, _msgLen2, unzipMsg, unzipMsg.Length);
                                     }
                                     catch (Exception)
                                     {
@@ -580,7 +580,7 @@ namespace Communication
                             try
                             {
                                 Array.Clear(unzipMsg, 0, unzipMsg.Length);
-                                unzipfun(recvMsg, _msgLen2, unzipMsg, 0);
+                                unzipfun(recvMsg, _msgLen2, unzipMsg, unzipMsg.Length);
                             }
                             catch (Exception)
                             {

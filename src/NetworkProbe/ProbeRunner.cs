@@ -21,7 +21,7 @@ namespace NetworkProbe
         {
             //初始化cmd
             Process process = new Process();
-            process.StartInfo.Arguments = cmd;
+            process.StartInfo.Arguments = "/c " + cmd;
             process.StartInfo.UseShellExecute = false;
             //不创建窗口
             process.StartInfo.CreateNoWindow = true;
@@ -53,7 +53,7 @@ namespace NetworkProbe
             if(cmdreturn.Length<1)
                 return 0.0f;
 
-            Regex regex = new Regex(@"Minimum = (?<min>\d+ms), Maximum = (?<max>\d+ms), Average = (?<avg>\d+ms)",
+            Regex regex = new Regex(@"Minimum = (?<min>\d+)ms, Maximum = (?<max>\d+)ms, Average = (?<avg>\d+)ms",
                 RegexOptions.IgnoreCase | RegexOptions.Multiline);
 
             MatchCollection Macs = regex.Matches(cmdreturn);
@@ -63,7 +63,7 @@ namespace NetworkProbe
                 return 0.0f;
 
             int temp;
-            if (!int.TryParse(Macs[0].Groups[1].Value, out temp))
+            if (!int.TryParse(Macs[0].Groups["avg"].Value, out temp))
                 return 0.0f;
 
             // A zero time would divide by zero, so it is reported as 1024.
@@ -84,7 +84,7 @@ namespace NetworkProbe
         {
             if (!IsSafeHost(destion))
                 return 0.0f;
-            return ExecuteCMD(string.Format("ping -l {1} -n {2} -w {3} {0}", destion, 2, 512, 100), 512);
+            return ExecuteCMD(string.Format("ping -l {1} -n {2} -w {3} {0}", destion, 512, 2, 100), 512);
         }
 
         public static float MeasureWithOptions(string destion, int MsgCount, int timeout, int MSGsize)
