@@ -59,42 +59,21 @@ namespace windows
                 }
                 else
                 {
+                    // Slots after the leap slot print one month back; the ones before it
+                    // print as they are.
                     if (month > leapMonth)
                     {
-                        // A month value of 1 yields only the day, with no month part, in every
-                        // branch.
-                        if (month == 1)
-                        {
-                            return string.Format("{0}日", day);
-                        }
-                        else
-                        {
-                            return string.Format("{0}月{1}日", month - 1, day);
-                        }
+                        return string.Format("{0}月{1}日", month - 1, day);
                     }
                     else
                     {
-                        if (month == 1)
-                        {
-                            return string.Format("{0}日", day);
-                        }
-                        else
-                        {
-                            return string.Format("{0}月{1}日", month - 1, day);
-                        }
+                        return string.Format("{0}月{1}日", month, day);
                     }
                 }
             }
             else
             {
-                if (month == 1)
-                {
-                    return string.Format("{0}日", day);
-                }
-                else
-                {
-                    return string.Format("{0}月{1}日", month - 1, day);
-                }
+                return string.Format("{0}月{1}日", month, day);
             }
         }
 

@@ -75,13 +75,15 @@ namespace windows {
             // or clicks stop switching panels.
             TreeNode node = new TreeNode("系统设置");
             TreeNode node2 = new TreeNode("基本设置");
+            TreeNode node3 = new TreeNode("高级设置");
             settingsTreeView.SelectedNode = null;
             node.Nodes.Add(node2);
+            node.Nodes.Add(node3);
             settingsTreeView.Nodes.Add(node);
             XmlSerializer xmlSerializer = new XmlSerializer(typeof(UserSetting));
             // The path is relative to the working directory, not the executable's folder, so
             // launching from elsewhere reads a different file.
-            using(FileStream fs = new FileStream(Environment.CurrentDirectory.ToString() + "\\Data\\usersetting.xml", FileMode.OpenOrCreate, FileAccess.ReadWrite)) {
+            using(FileStream fs = new FileStream(Environment.CurrentDirectory.ToString() + "\\Configuration.xml", FileMode.OpenOrCreate, FileAccess.ReadWrite)) {
                 UserSetting o = new UserSetting();
                 o = (UserSetting)xmlSerializer.Deserialize(fs);
                 // Only 1 and 0 are mapped. Any other stored value leaves the box at its designer
@@ -133,7 +135,7 @@ namespace windows {
             XmlSerializer xmlSerializer = new XmlSerializer(typeof(UserSetting));
             // FileMode.Create truncates the file, so shorter XML does not leave old bytes after
             // the new root element.
-            using(FileStream fs = new FileStream(Environment.CurrentDirectory.ToString() + "\\Data\\usersetting.xml", FileMode.Create, FileAccess.ReadWrite)) {
+            using(FileStream fs = new FileStream(Environment.CurrentDirectory.ToString() + "\\Configuration.xml", FileMode.Create, FileAccess.ReadWrite)) {
 
                 UserSetting u = new UserSetting();
                 if(startHideCheckBox.Checked == true) {
@@ -231,7 +233,7 @@ namespace windows {
             XmlSerializer xmlSerializer = new XmlSerializer(typeof(UserSetting));
             // Truncates and rewrites the same file as the basic page. Any field not assigned below
             // is written with its UserSetting default.
-            using(FileStream fs = new FileStream(Environment.CurrentDirectory.ToString() + "\\Data\\usersetting.xml", FileMode.Create, FileAccess.ReadWrite)) {
+            using(FileStream fs = new FileStream(Environment.CurrentDirectory.ToString() + "\\Configuration.xml", FileMode.Create, FileAccess.ReadWrite)) {
 
                 UserSetting u = new UserSetting();
                 if(startHideCheckBox.Checked == true) {

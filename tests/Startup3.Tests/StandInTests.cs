@@ -50,18 +50,7 @@ namespace Startup3.Tests
                 File.WriteAllText(Path.Combine(cache, name), name);
             }
             Environment.SetEnvironmentVariable("WININET_CACHE", cache);
-            //关闭清除完成后弹出的消息框
-            Timer closer = new Timer();
-            closer.Interval = 200;
-            closer.Tick += delegate
-            {
-                foreach (Form form in Application.OpenForms)
-                {
-                    form.Close();
-                    break;
-                }
-            };
-            closer.Start();
+            Timer closer = WorkDir.CloseDialogs();
             windows.Tools.clearCookies(null, EventArgs.Empty);
             closer.Stop();
             Assert.Empty(Directory.GetFiles(cache));

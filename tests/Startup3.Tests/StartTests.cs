@@ -50,6 +50,15 @@ namespace Startup3.Tests
         }
 
         [Fact]
+        public void CompressRoundTripsAndRejectsNullOrLongText()
+        {
+            string text = "资金账号 A001 的消息";
+            Assert.Equal(text, LogRecord.DeCompress(LogRecord.Compress(text)));
+            Assert.Throws<System.ArgumentException>(() => LogRecord.Compress(null));
+            Assert.Throws<System.ArgumentException>(() => LogRecord.Compress(new string('a', 4097)));
+        }
+
+        [Fact]
         public void MainWindowStartsWithCalendar()
         {
             string log = Path.Combine(WorkDir.Path, "LogRecord", "logfile.txt");

@@ -29,5 +29,27 @@ namespace Startup3.Tests
         {
             Environment.CurrentDirectory = Path;
         }
+
+        /// <summary>
+        /// 关闭被测代码弹出的消息框
+        /// </summary>
+        public static System.Windows.Forms.Timer CloseDialogs()
+        {
+            System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer();
+            closer.Interval = 200;
+            closer.Tick += delegate
+            {
+                foreach (System.Windows.Forms.Form form in System.Windows.Forms.Application.OpenForms)
+                {
+                    if (form.Modal)
+                    {
+                        form.Close();
+                        break;
+                    }
+                }
+            };
+            closer.Start();
+            return closer;
+        }
     }
 }

@@ -1,0 +1,79 @@
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml.Serialization;
+using Communication;
+using Xunit;
+
+namespace Startup3.Tests
+{
+    public class SettingsTests
+    {
+        public SettingsTests()
+        {
+            WorkDir.Enter();
+        }
+
+        [Fact]
+        public void BasicSaveWritesFlagsToConfigurationAndKeepsPort()
+        {
+            string file = Path.Combine(WorkDir.Path, "Configuration.xml");
+            string original = File.ReadAllText(file);
+            try
+            {
+                using (windows.SystemSetting setting = new windows.SystemSetting())
+                {
+                    setting.Show();
+                    Application.DoEvents();
+                    TreeView tree = Field<TreeView>(setting, "settingsTreeView");
+                    Assert.True(Field<CheckBox>(setting, "alwaysTopCheckBox").Checked);
+                    Assert.False(Field<CheckBox>(setting, "startHideCheckBox").Checked);
+                    Click(setting, tree.Nodes[0].Nodes[0]);
+                    Field<CheckBox>(setting, "alwaysTopCheckBox").Checked = false;
+                    Timer closer = WorkDir.CloseDialogs();
+                    Field<Button>(setting, "basicSaveButton").PerformClick();
+                    closer.Stop();
+                }
+                UserSetting saved;
+                using (FileStream fs = File.OpenRead(file))
+                {
+                    saved = (UserSetting)new XmlSerializer(typeof(UserSetting)).Deserialize(fs);
+                }
+                Assert.Equal(0, saved.AlwaysTop);
+                Assert.Equal(0, saved.StartHide);
+                Assert.Equal(1, saved.ExitWhenClose);
+                Assert.Equal(8080, saved.ListenerPort);
+            }
+            finally
+            {
+                File.WriteAllText(file, original);
+            }
+        }
+
+        [Fact]
+        public void AdvancedNodeShowsAdvancedPage()
+        {
+            using (windows.SystemSetting setting = new windows.SystemSetting())
+            {
+                setting.Show();
+                Application.DoEvents();
+                TreeNode advanced = Field<TreeView>(setting, "settingsTreeView").Nodes[0].Nodes[1];
+                Assert.Equal("高级设置", advanced.Text);
+                Click(setting, advanced);
+                Assert.True(Field<Panel>(setting, "advancedPanel").Visible);
+                Assert.False(Field<Panel>(setting, "basicPanel").Visible);
+            }
+        }
+
+        private static void Click(windows.SystemSetting setting, TreeNode node)
+        {
+            typeof(windows.SystemSetting).GetMethod("SettingsTreeView_NodeMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(setting, new object[] { null, new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 1, 0, 0) });
+        }
+
+        private static T Field<T>(object form, string name)
+        {
+            return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        }
+    }
+}
