@@ -298,7 +298,7 @@ namespace Communication
             //主线程开始构建链接
             if (!NeedReconnect)
             {
-                StreamReader file = new StreamReader(System.Environment.CurrentDirectory.ToString() + @"\Log\" + "LocalLog.LOG", Encoding.Default);
+                StreamReader file = new StreamReader(System.Environment.CurrentDirectory.ToString() + @"\" + "LocalLog.LOG", Encoding.Default);
                 string seq = DateTime.Now.ToString("yyyyMMddHHmmss");
                 seq = seq + "~" + file.ReadToEnd().Replace("\r\n", "") + "!";
                 file.Close();
@@ -631,12 +631,12 @@ namespace Communication
                                         {
                                             for (int i = 1; i < dlnum + 1; i++)
                                             {
-                                                if (!FileMatches(DelFile.readNode("", "Content" + i.ToString(), delete_field[0]).Trim(),
-                                                    Convert.ToInt64(DelFile.readNode("", "Content" + i.ToString(), delete_field[1])),
-                                                    DelFile.readNode("", "Content" + i.ToString(), delete_field[2])))
+                                                if (!FileMatches(DelFile.readNode("", "//Content" + i.ToString(), delete_field[0]).Trim(),
+                                                    Convert.ToInt64(DelFile.readNode("", "//Content" + i.ToString(), delete_field[1])),
+                                                    DelFile.readNode("", "//Content" + i.ToString(), delete_field[2])))
                                                 {
                                                     StreamWriter customsdec = new StreamWriter(System.Environment.CurrentDirectory + @"\LocalLog.LOG", true);
-                                                    customsdec.WriteLine(DelFile.readNode("", "Content" + i.ToString(), delete_field[0]).Trim() + @"~" + DelFile.readNode("", "Content" + i.ToString(), delete_field[2]).Trim());
+                                                    customsdec.WriteLine(DelFile.readNode("", "//Content" + i.ToString(), delete_field[0]).Trim() + @"~" + DelFile.readNode("", "//Content" + i.ToString(), delete_field[2]).Trim());
                                                     customsdec.Flush();
                                                     customsdec.Close();
                                                 }
@@ -1095,16 +1095,16 @@ namespace Communication
                         try
                         {
                             encrypt.Append("" + DateTime.Now.ToString()
-                                + "~" + dccc.readNode("", "Content" + i.ToString(), _pHead[0])
-                                + "~" + dccc.readNode("", "Content" + i.ToString(), _pHead[1])
-                                + "~" + dccc.readNode("", "Content" + i.ToString(), _pHead[2])
-                                + "~" + dccc.readNode("", "Content" + i.ToString(), _pHead[3])
-                                + "~" + dccc.readNode("", "Content" + i.ToString(), _pHead[4]));
-                            if (dccc.readNode("", "Content" + i.ToString(), _pHead[1]) == "1")
+                                + "~" + dccc.readNode("", "//Content" + i.ToString(), _pHead[0])
+                                + "~" + dccc.readNode("", "//Content" + i.ToString(), _pHead[1])
+                                + "~" + dccc.readNode("", "//Content" + i.ToString(), _pHead[2])
+                                + "~" + dccc.readNode("", "//Content" + i.ToString(), _pHead[3])
+                                + "~" + dccc.readNode("", "//Content" + i.ToString(), _pHead[4]));
+                            if (dccc.readNode("", "//Content" + i.ToString(), _pHead[1]) == "1")
                             {
-                                eventCallback(902, dccc.readNode("", "Content" + i.ToString(), _pHead[3]) + "<br />" + dccc.readNode("", "Content" + i.ToString(), _pHead[4]));
+                                eventCallback(902, dccc.readNode("", "//Content" + i.ToString(), _pHead[3]) + "<br />" + dccc.readNode("", "//Content" + i.ToString(), _pHead[4]));
                             }
-                            StringBuilder tmp2 = new StringBuilder();
+                            StringBuilder tmp2 = new StringBuilder(encrypt.Length + 5000);
                             tmp2.Length = encrypt.Length + 5000;
                             Encrypt(encrypt, tmp2);
                             INIConfig.WriteString(dccc.readNode("", "Response", "FundAccount"),
@@ -1152,7 +1152,7 @@ namespace Communication
                             + "~" + dccc.readNode("", "Response", _pHead[5])
                             + "~" + dccc.readNode("", "Response", _pHead[6])
                             + "~" + dccc.readNode("", "Response", _pHead[7]));
-                        StringBuilder tmp2 = new StringBuilder();
+                        StringBuilder tmp2 = new StringBuilder(encrypt.Length + 5000);
                         tmp2.Length = encrypt.Length + 5000;
                         Encrypt(encrypt, tmp2);
                         INIConfig.WriteString(dccc.readNode("", "Response", "FundAccount"),
