@@ -19,6 +19,7 @@ namespace Startup3.Tests
         {
             string file = Path.Combine(WorkDir.Path, "Configuration.xml");
             string original = File.ReadAllText(file);
+            int port = ((UserSetting)new XmlSerializer(typeof(UserSetting)).Deserialize(new StringReader(original))).ListenerPort;
             try
             {
                 using (windows.SystemSetting setting = new windows.SystemSetting())
@@ -42,7 +43,7 @@ namespace Startup3.Tests
                 Assert.Equal(0, saved.AlwaysTop);
                 Assert.Equal(0, saved.StartHide);
                 Assert.Equal(1, saved.ExitWhenClose);
-                Assert.Equal(8080, saved.ListenerPort);
+                Assert.Equal(port, saved.ListenerPort);
             }
             finally
             {

@@ -9,6 +9,11 @@ namespace Startup3.Tests
 {
     public class StartTests
     {
+        private static object Field(object owner, string name)
+        {
+            return owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
+        }
+
         public StartTests()
         {
             WorkDir.Enter();
@@ -63,8 +68,20 @@ namespace Startup3.Tests
         {
             string log = Path.Combine(WorkDir.Path, "LogRecord", "logfile.txt");
             LogRecord.ClearLog();
+            //主窗体的连接找不到服务器，停掉它的重连，免得连上其他测试的服务器
+            string setting = Path.Combine(WorkDir.Path, "ClientSetting.xml");
+            string original = File.ReadAllText(setting);
+            File.WriteAllText(setting, System.Text.RegularExpressions.Regex.Replace(original, "<Value DefaultValue=\"\\d+\"", "<Value DefaultValue=\"" + LinkFixture.FreePort() + "\""));
             using (windows.windowsI window = new windows.windowsI("8080"))
             {
+                System.Timers.Timer reconnect = (System.Timers.Timer)Field(Field(window, "com"), "ReconnectTimer");
+                for (int i = 0; i < 100 && !reconnect.Enabled; i++)
+                {
+                    System.Threading.Thread.Sleep(50);
+                }
+                Assert.True(reconnect.Enabled);
+                reconnect.Stop();
+                File.WriteAllText(setting, original);
                 window.Show();
                 Application.DoEvents();
                 MyControl.VistaCalendar calendar = window.Controls.OfType<MyControl.VistaCalendar>().Single();
