@@ -153,6 +153,7 @@ namespace Startup3.Tests
                 Assert.NotEqual("", stored);
                 Assert.DoesNotContain("提醒", stored);
                 Assert.DoesNotContain("2026", stored);
+                Assert.DoesNotContain("\0", stored);
             }
             List<KeyValuePair<int, string>> callbacks = link.Callbacks(0);
             Assert.Contains(callbacks, c => c.Key == 902 && c.Value == "开盘提醒<br />今日九点半开盘");
