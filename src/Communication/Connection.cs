@@ -1015,12 +1015,13 @@ namespace Communication
 
         private bool FileMatches(string m, long L, string p)
         {
+            m = GetReceivedFilePath(m);
             if (File.Exists(m))
             {
                 FileInfo fileInfo = new FileInfo(m);
                 if (fileInfo.Length == L)
                 {
-                    if (fileInfo.LastWriteTime.ToString("yyyy-MM-dd HH:mm:ss") == p)
+                    if (fileInfo.LastWriteTime.ToString("yyyyMMdd HH:mm:ss") == p)
                     {
                         fileInfo = null;
                         return true;
