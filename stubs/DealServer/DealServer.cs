@@ -226,7 +226,7 @@ namespace DealServer
             }
         }
 
-        private void Broadcast(int functionId, string message)
+        public void Broadcast(int functionId, string message)
         {
             Broadcast(Packet(functionId, 0, null, message));
         }

@@ -192,14 +192,8 @@ namespace Startup3.Tests
             string list = "<Response><Status>Success</Status><Count>2</Count><Field>Name,Size,Time</Field>"
                 + "<Content1><Name>notice.txt</Name><Size>6</Size><Time>20261120 17:45:00</Time></Content1>"
                 + "<Content2><Name>statement.txt</Name><Size>9</Size><Time>20261201 08:30:15</Time></Content2></Response>";
-            byte[] zipped = new byte[list.Length + 100];
-            int zippedLength = Connection.zipfun(list, list.Length, zipped);
-            byte[] head = StructOperations.creatStruct(list.Length, zippedLength, 300, 'M', 1, 0, new byte[Marshal.SizeOf(typeof(PacketHeader))]);
-            byte[] packet = new byte[head.Length + zippedLength];
-            head.CopyTo(packet, 0);
-            Array.Copy(zipped, 0, packet, head.Length, zippedLength);
             int mark = link.Mark();
-            link.Server.Broadcast(packet);
+            link.Server.Broadcast(300, list);
             link.Wait(mark, 300, "", 10);
             Assert.Equal(2, File.ReadAllLines(Path.Combine(WorkDir.Path, "LocalLog.LOG")).Length);
         }

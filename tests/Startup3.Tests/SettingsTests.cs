@@ -26,13 +26,13 @@ namespace Startup3.Tests
                 {
                     setting.Show();
                     Application.DoEvents();
-                    TreeView tree = Field<TreeView>(setting, "settingsTreeView");
-                    Assert.True(Field<CheckBox>(setting, "alwaysTopCheckBox").Checked);
-                    Assert.False(Field<CheckBox>(setting, "startHideCheckBox").Checked);
+                    TreeView tree = WorkDir.Field<TreeView>(setting, "settingsTreeView");
+                    Assert.True(WorkDir.Field<CheckBox>(setting, "alwaysTopCheckBox").Checked);
+                    Assert.False(WorkDir.Field<CheckBox>(setting, "startHideCheckBox").Checked);
                     Click(setting, tree.Nodes[0].Nodes[0]);
-                    Field<CheckBox>(setting, "alwaysTopCheckBox").Checked = false;
+                    WorkDir.Field<CheckBox>(setting, "alwaysTopCheckBox").Checked = false;
                     Timer closer = WorkDir.CloseDialogs();
-                    Field<Button>(setting, "basicSaveButton").PerformClick();
+                    WorkDir.Field<Button>(setting, "basicSaveButton").PerformClick();
                     closer.Stop();
                 }
                 UserSetting saved;
@@ -58,11 +58,11 @@ namespace Startup3.Tests
             {
                 setting.Show();
                 Application.DoEvents();
-                TreeNode advanced = Field<TreeView>(setting, "settingsTreeView").Nodes[0].Nodes[1];
+                TreeNode advanced = WorkDir.Field<TreeView>(setting, "settingsTreeView").Nodes[0].Nodes[1];
                 Assert.Equal("高级设置", advanced.Text);
                 Click(setting, advanced);
-                Assert.True(Field<Panel>(setting, "advancedPanel").Visible);
-                Assert.False(Field<Panel>(setting, "basicPanel").Visible);
+                Assert.True(WorkDir.Field<Panel>(setting, "advancedPanel").Visible);
+                Assert.False(WorkDir.Field<Panel>(setting, "basicPanel").Visible);
             }
         }
 
@@ -70,11 +70,6 @@ namespace Startup3.Tests
         {
             typeof(windows.SystemSetting).GetMethod("SettingsTreeView_NodeMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(setting, new object[] { null, new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 1, 0, 0) });
-        }
-
-        private static T Field<T>(object form, string name)
-        {
-            return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -31,10 +30,10 @@ namespace Startup3.Tests
             {
                 dialog.Show();
                 Application.DoEvents();
-                Button(dialog, "buttonOk").PerformClick();
+                WorkDir.Field<Button>(dialog, "buttonOk").PerformClick();
                 Assert.Equal(1, exits);
                 Assert.True(dialog.Visible);
-                Button(dialog, "buttonCancel").PerformClick();
+                WorkDir.Field<Button>(dialog, "buttonCancel").PerformClick();
                 Assert.False(dialog.Visible);
                 Assert.Equal(1, exits);
             }
@@ -54,11 +53,6 @@ namespace Startup3.Tests
             windows.Tools.clearCookies(null, EventArgs.Empty);
             closer.Stop();
             Assert.Empty(Directory.GetFiles(cache));
-        }
-
-        private static Button Button(Form form, string name)
-        {
-            return (Button)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
         }
     }
 }

@@ -9,11 +9,6 @@ namespace Startup3.Tests
 {
     public class StartTests
     {
-        private static object Field(object owner, string name)
-        {
-            return owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
-        }
-
         public StartTests()
         {
             WorkDir.Enter();
@@ -74,7 +69,7 @@ namespace Startup3.Tests
             File.WriteAllText(setting, System.Text.RegularExpressions.Regex.Replace(original, "<Value DefaultValue=\"\\d+\"", "<Value DefaultValue=\"" + LinkFixture.FreePort() + "\""));
             using (windows.windowsI window = new windows.windowsI("8080"))
             {
-                System.Timers.Timer reconnect = (System.Timers.Timer)Field(Field(window, "com"), "ReconnectTimer");
+                System.Timers.Timer reconnect = WorkDir.Field<System.Timers.Timer>(WorkDir.Field<Connection>(window, "com"), "ReconnectTimer");
                 for (int i = 0; i < 100 && !reconnect.Enabled; i++)
                 {
                     System.Threading.Thread.Sleep(50);

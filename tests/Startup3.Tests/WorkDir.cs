@@ -31,6 +31,14 @@ namespace Startup3.Tests
         }
 
         /// <summary>
+        /// 读取窗体的私有字段
+        /// </summary>
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
+        }
+
+        /// <summary>
         /// 关闭被测代码弹出的消息框
         /// </summary>
         public static System.Windows.Forms.Timer CloseDialogs()
