@@ -160,7 +160,8 @@ namespace Communication
             {
                 return -1;
             }
-            for (int i = start + 1; i < SectionEnd(lines, start); i++)
+            int end = SectionEnd(lines, start);
+            for (int i = start + 1; i < end; i++)
             {
                 int equal = lines[i].IndexOf('=');
                 if (equal > 0 && string.Equals(lines[i].Substring(0, equal).Trim(), Key, StringComparison.OrdinalIgnoreCase))
