@@ -814,6 +814,11 @@ namespace Communication
                         }
                     }
                 }
+                else
+                {
+                    //服务器关闭了连接：按断线处理
+                    throw new SocketException((int)SocketError.ConnectionReset);
+                }
             }
         }
 

@@ -21,6 +21,7 @@ namespace Startup3.Tests
         public readonly Connection Com;
         public readonly DealServer.DealServer Server;
         public readonly string Data;
+        public readonly int Port;
         public readonly bool LinkedBeforeServer;
         public readonly TimeSpan ConnectedAfter;
         public readonly string LoginActiveAccount;
@@ -29,7 +30,7 @@ namespace Startup3.Tests
         public LinkFixture()
         {
             WorkDir.Enter();
-            int port = FreePort();
+            int port = Port = FreePort();
             string setting = Path.Combine(WorkDir.Path, "ClientSetting.xml");
             File.WriteAllText(setting, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ClientSetting.xml")).Replace("9000", port.ToString()));
             Data = Path.Combine(WorkDir.Path, "deal-data");
@@ -126,6 +127,18 @@ namespace Startup3.Tests
         {
             Assert.False(link.LinkedBeforeServer);
             Assert.True(link.ConnectedAfter.TotalSeconds < 25, link.ConnectedAfter.ToString());
+        }
+
+        [Fact]
+        public void LogsInAgainAfterServerRestarts()
+        {
+            int mark = link.Mark();
+            link.Server.Stop();
+            link.Wait(mark, 111, "", 10);
+            link.Server.Start(link.Port);
+            link.Wait(mark, 110, "", 25);
+            link.Wait(mark, 300, "", 15);
+            link.Wait(mark, 200, "", 15);
         }
 
         [Fact]
