@@ -32,6 +32,9 @@ namespace windows
         //由退出窗体确认退出，关闭时不再隐藏到托盘
         private bool exiting;
 
+        //主窗体真正关闭后不再处理连接的回调
+        private bool closed;
+
         public windowsI(string port)
         {
             this.InitializeComponent();
@@ -74,6 +77,10 @@ namespace windows
         /// </summary>
         private void com_EventHandler(int functionID, string parm)
         {
+            if (closed)
+            {
+                return;
+            }
             switch (functionID)
             {
                 case 110:
@@ -146,6 +153,7 @@ namespace windows
                 this.Hide();
                 return;
             }
+            closed = true;
             notifyIcon.Visible = false;
         }
 

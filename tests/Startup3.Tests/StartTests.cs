@@ -92,5 +92,50 @@ namespace Startup3.Tests
                 Assert.False(File.Exists(log));
             }
         }
+
+        [Fact]
+        public void ClosedMainWindowTakesNoCallbacks()
+        {
+            //主窗体连上自己的服务器替身（数据中没有账号），关闭主窗体时退出而不是隐藏
+            string setting = Path.Combine(WorkDir.Path, "ClientSetting.xml");
+            string configuration = Path.Combine(WorkDir.Path, "Configuration.xml");
+            string originalSetting = File.ReadAllText(setting);
+            string originalConfiguration = File.ReadAllText(configuration);
+            int port = LinkFixture.FreePort();
+            File.WriteAllText(setting, System.Text.RegularExpressions.Regex.Replace(originalSetting, "<Value DefaultValue=\"\\d+\"", "<Value DefaultValue=\"" + port + "\""));
+            File.WriteAllText(configuration, originalConfiguration.Replace("<ExitWhenClose>1<", "<ExitWhenClose>0<"));
+            string data = Path.Combine(WorkDir.Path, "window-data");
+            Directory.CreateDirectory(data);
+            DealServer.DealServer server = new DealServer.DealServer(data);
+            server.Start(port);
+            System.Collections.Concurrent.ConcurrentQueue<int> callbacks = new System.Collections.Concurrent.ConcurrentQueue<int>();
+            windows.windowsI window = new windows.windowsI("8080");
+            Connection com = WorkDir.Field<Connection>(window, "com");
+            com.EventHandler += delegate (int id, string parm) { callbacks.Enqueue(id); };
+            WaitFor(() => callbacks.Contains(200));
+            File.WriteAllText(setting, originalSetting);
+            File.WriteAllText(configuration, originalConfiguration);
+            window.Show();
+            Application.DoEvents();
+            window.Close();
+            Application.DoEvents();
+            Assert.False(window.IsHandleCreated);
+            //窗体没有句柄之后，连接的断线回调不再进入窗体
+            WorkDir.Field<Connection.CallBackEventHandler>(com, "eventCallback")(111, "");
+            server.Stop();
+            WaitFor(() => callbacks.Count(id => id == 111) == 2);
+            System.Timers.Timer reconnect = WorkDir.Field<System.Timers.Timer>(com, "ReconnectTimer");
+            WaitFor(() => reconnect.Enabled);
+            reconnect.Stop();
+        }
+
+        private static void WaitFor(System.Func<bool> done)
+        {
+            for (int i = 0; i < 300 && !done(); i++)
+            {
+                System.Threading.Thread.Sleep(50);
+            }
+            Assert.True(done());
+        }
     }
 }
