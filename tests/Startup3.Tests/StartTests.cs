@@ -65,8 +65,7 @@ namespace Startup3.Tests
             LogRecord.ClearLog();
             //主窗体的连接找不到服务器，停掉它的重连，免得连上其他测试的服务器
             string setting = Path.Combine(WorkDir.Path, "ClientSetting.xml");
-            string original = File.ReadAllText(setting);
-            File.WriteAllText(setting, System.Text.RegularExpressions.Regex.Replace(original, "<Value DefaultValue=\"\\d+\"", "<Value DefaultValue=\"" + LinkFixture.FreePort() + "\""));
+            string original = WorkDir.PointClientAt(LinkFixture.FreePort());
             using (windows.windowsI window = new windows.windowsI("8080"))
             {
                 System.Timers.Timer reconnect = WorkDir.Field<System.Timers.Timer>(WorkDir.Field<Connection>(window, "com"), "ReconnectTimer");
@@ -99,10 +98,9 @@ namespace Startup3.Tests
             //主窗体连上自己的服务器替身（数据中没有账号），关闭主窗体时退出而不是隐藏
             string setting = Path.Combine(WorkDir.Path, "ClientSetting.xml");
             string configuration = Path.Combine(WorkDir.Path, "Configuration.xml");
-            string originalSetting = File.ReadAllText(setting);
-            string originalConfiguration = File.ReadAllText(configuration);
             int port = LinkFixture.FreePort();
-            File.WriteAllText(setting, System.Text.RegularExpressions.Regex.Replace(originalSetting, "<Value DefaultValue=\"\\d+\"", "<Value DefaultValue=\"" + port + "\""));
+            string originalSetting = WorkDir.PointClientAt(port);
+            string originalConfiguration = File.ReadAllText(configuration);
             File.WriteAllText(configuration, originalConfiguration.Replace("<ExitWhenClose>1<", "<ExitWhenClose>0<"));
             string data = Path.Combine(WorkDir.Path, "window-data");
             Directory.CreateDirectory(data);

@@ -31,6 +31,17 @@ namespace Startup3.Tests
         }
 
         /// <summary>
+        /// 把ClientSetting.xml中的服务器端口改为port，返回原来的内容
+        /// </summary>
+        public static string PointClientAt(int port)
+        {
+            string setting = System.IO.Path.Combine(Path, "ClientSetting.xml");
+            string original = File.ReadAllText(setting);
+            File.WriteAllText(setting, System.Text.RegularExpressions.Regex.Replace(original, "<Value DefaultValue=\"\\d+\"", "<Value DefaultValue=\"" + port + "\""));
+            return original;
+        }
+
+        /// <summary>
         /// 读取窗体的私有字段
         /// </summary>
         public static T Field<T>(object owner, string name)
