@@ -1,7 +1,7 @@
 /* 替身（stand-in）：wininet.dll 的浏览器 URL 缓存，供 windows.Tools.clearCookies（托盘的“清除缓存”）调用。
  * 缓存条目就是环境变量 WININET_CACHE 所指文件夹中的文件；没有缓存组。
- * 条目信息按 Tools 声明的 INTERNET_CACHE_ENTRY_INFOA 填写：80 字节的结构，
- * 偏移 4 处是指向条目路径的指针，路径存放在这 80 字节之后。
+ * 条目信息按 wininet 的 INTERNET_CACHE_ENTRY_INFOA 填写（指针按本机宽度对齐），
+ * lpszSourceUrlName 指向条目路径，路径存放在结构之后。FindCloseUrlCache 释放查找句柄。
  * 结果通过 errno 报告（Mono 把它交给 Marshal.GetLastWin32Error）：
  * 122 缓冲区太小，259 没有更多条目，成功为 0。 */
 #include <dirent.h>
@@ -14,7 +14,19 @@
 
 #define ERROR_INSUFFICIENT_BUFFER 122
 #define ERROR_NO_MORE_ITEMS 259
-#define ENTRY_SIZE 80
+
+struct entry_info {
+    unsigned int dwStructSize;
+    char *lpszSourceUrlName;
+    char *lpszLocalFileName;
+    unsigned int CacheEntryType, dwUseCount, dwHitRate, dwSizeLow, dwSizeHigh;
+    unsigned int LastModifiedTime[2], ExpireTime[2], LastAccessTime[2], LastSyncTime[2];
+    char *lpHeaderInfo;
+    unsigned int dwHeaderInfoSize;
+    char *lpszFileExtension;
+    unsigned int dwReserved;
+};
+#define ENTRY_SIZE ((int)sizeof(struct entry_info))
 
 struct cache_find {
     char **paths;
@@ -46,12 +58,27 @@ static int fill_entry(struct cache_find *find, void *info, int *size)
         return 0;
     }
     memset(info, 0, ENTRY_SIZE);
-    *(unsigned int *)info = ENTRY_SIZE;
+    ((struct entry_info *)info)->dwStructSize = ENTRY_SIZE;
     text = (char *)info + ENTRY_SIZE;
     strcpy(text, path);
-    memcpy((char *)info + 4, &text, sizeof(text));
+    ((struct entry_info *)info)->lpszSourceUrlName = text;
     *size = needed;
     find->next++;
+    errno = 0;
+    return 1;
+}
+
+int FindCloseUrlCache(void *handle)
+{
+    struct cache_find *find = handle;
+    if (find == NULL) {
+        errno = 6; /* ERROR_INVALID_HANDLE */
+        return 0;
+    }
+    while (find->count > 0)
+        free(find->paths[--find->count]);
+    free(find->paths);
+    free(find);
     errno = 0;
     return 1;
 }
@@ -77,10 +104,7 @@ void *FindFirstUrlCacheEntryA(const char *pattern, void *info, int *size)
         return find;
     {
         int error = errno;
-        while (find->count > 0)
-            free(find->paths[--find->count]);
-        free(find->paths);
-        free(find);
+        FindCloseUrlCache(find);
         errno = error;
     }
     return NULL;

@@ -354,10 +354,6 @@ namespace ChineseLunar
             {
                 throw new Exception(Resources2.StringTable.haXKbMWYet(6588));
             }
-            if (day < 1 || day > calendar.GetDaysInMonth(year, month))
-            {
-                throw new Exception(Resources2.StringTable.haXKbMWYet(6624));
-            }
             int days = 0;
             int monthIndex = 0;
             int leapMonth = calendar.GetLeapMonth(year);
@@ -371,6 +367,11 @@ namespace ChineseLunar
             else
             {
                 monthIndex = month - 1;
+            }
+            // The day limit is that of the target's own slot, monthIndex + 1.
+            if (day < 1 || day > calendar.GetDaysInMonth(year, monthIndex + 1))
+            {
+                throw new Exception(Resources2.StringTable.haXKbMWYet(6624));
             }
             while (monthIndex > 0)
             {
@@ -412,9 +413,9 @@ namespace ChineseLunar
                 throw new Exception(Resources2.StringTable.haXKbMWYet(6670));
             }
             // text must have at least 8 characters: year at 0–3, month at 4–5 and day at 6–7. The
-            // DateTime built here only carries these numbers on to CreateFromLunarDate.
-            DateTime date = DateTime.Parse(string.Format(Resources2.StringTable.haXKbMWYet(6694), text.Substring(0, 4), text.Substring(4, 2), text.Substring(6, 2)));
-            return CreateFromLunarDate(date, isLeap);
+            // numbers go on to CreateFromLunar as they are, since a lunar day such as 2月30日 is no
+            // Gregorian date.
+            return CreateFromLunar(int.Parse(text.Substring(0, 4)), int.Parse(text.Substring(4, 2)), int.Parse(text.Substring(6, 2)), isLeap);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -95,6 +95,9 @@ namespace Communication
         private int _ExitWithSoftware;
         private int _ExitWhenClose;
         private int _ListenerPort;
+        private string _MainBackground;
+        private string _BusinessCard;
+        private string _QrCodeBackground;
 
         public int StartHide
         {
@@ -136,6 +139,27 @@ namespace Communication
         {
             get { return _ListenerPort; }
             set { _ListenerPort = value; }
+        }
+
+        /// <summary>
+        /// 高级设置中选择的背景图像路径
+        /// </summary>
+        public string MainBackground
+        {
+            get { return _MainBackground; }
+            set { _MainBackground = value; }
+        }
+
+        public string BusinessCard
+        {
+            get { return _BusinessCard; }
+            set { _BusinessCard = value; }
+        }
+
+        public string QrCodeBackground
+        {
+            get { return _QrCodeBackground; }
+            set { _QrCodeBackground = value; }
         }
 
         public UserSetting()

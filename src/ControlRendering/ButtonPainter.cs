@@ -49,8 +49,8 @@ namespace ControlRendering
 				}
 			}
 			// LinearGradientBrush throws on a rectangle with no width or height, so a zero-size
-			// button paints nothing at all.
-			flag = rect.Width != 0 && rect.Height != 0;
+			// button, which the border option shrinks to -1, paints nothing at all.
+			flag = rect.Width > 0 && rect.Height > 0;
 			if (flag)
 			{
 				LinearGradientBrush linearGradientBrush = new LinearGradientBrush(rect, Color.Transparent, Color.Transparent, mode);

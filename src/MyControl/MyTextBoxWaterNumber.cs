@@ -370,7 +370,7 @@ namespace MyControl
             {
                 return this.ValidateChar(c);
             }
-            return (((c >= '0') && (c <= ':')) || (c == '/'));
+            return (((c >= '0') && (c <= '9')) || (c == '/'));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

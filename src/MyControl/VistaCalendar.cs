@@ -222,9 +222,10 @@ namespace MyControl
         {
             get
             {
-                return new SolidBrush(Color.White);
+                return whiteBrush;
             }
         }
+        private SolidBrush whiteBrush = new SolidBrush(Color.White);
         private void OnPaint(object sender, PaintEventArgs e)
         {
             // ClearType is used for the three small lines. The hint stays in force until changed,
@@ -257,7 +258,8 @@ namespace MyControl
 
             //今日  号，以抗据齿的消除
             e.Graphics.TextRenderingHint = TextRenderingHint.AntiAliasGridFit;
-            e.Graphics.DrawString(mtextDay, fontBig, new SolidBrush(Color.White), new Rectangle((int)_RectagleLocation.X + 10, (int)_RectagleLocation.Y + 39, (int)_RectagleLocation.Width - 20, 52), sf);
+            e.Graphics.DrawString(mtextDay, fontBig, Whitebrush, new Rectangle((int)_RectagleLocation.X + 10, (int)_RectagleLocation.Y + 39, (int)_RectagleLocation.Width - 20, 52), sf);
+            sf.Dispose();
         }
 
         /// <summary>
@@ -267,9 +269,10 @@ namespace MyControl
         {
             get
             {
-                return MyControl.Properties.Resources.GetBitmap();
+                return resBitmap;
             }
         }
+        private Bitmap resBitmap = MyControl.Properties.Resources.GetBitmap();
 
         #region Component Designer generated code
         /// <summary> 
@@ -286,6 +289,12 @@ namespace MyControl
             if (disposing && components != null)
             {
                 components.Dispose();
+                timertick.Dispose();
+                fontSmall.Dispose();
+                fontBig.Dispose();
+                fontInfo.Dispose();
+                whiteBrush.Dispose();
+                resBitmap.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -85,7 +85,10 @@ namespace windows {
             // launching from elsewhere reads a different file.
             using(FileStream fs = new FileStream(Environment.CurrentDirectory.ToString() + "\\Configuration.xml", FileMode.OpenOrCreate, FileAccess.ReadWrite)) {
                 UserSetting o = new UserSetting();
-                o = (UserSetting)xmlSerializer.Deserialize(fs);
+                // 首次运行时文件是刚建的空文件，沿用新建的UserSetting
+                if(fs.Length > 0) {
+                    o = (UserSetting)xmlSerializer.Deserialize(fs);
+                }
                 // Only 1 and 0 are mapped. Any other stored value leaves the box at its designer
                 // default, which is checked.
                 if(o.StartHide == 1) {
@@ -128,6 +131,9 @@ namespace windows {
                 // The port has no control on this form. It is kept so the save handlers can write
                 // it back, because they build a fresh UserSetting.
                 listenerPort = o.ListenerPort;
+                mainBackgroundTextBox.Text = o.MainBackground;
+                businessCardTextBox.Text = o.BusinessCard;
+                qrCodeBackgroundTextBox.Text = o.QrCodeBackground;
             }
         }
 
@@ -178,6 +184,9 @@ namespace windows {
                 // Carries the port loaded in SystemSetting_Load through unchanged. Without it the
                 // saved file would hold the default 0.
                 u.ListenerPort = listenerPort;
+                u.MainBackground = mainBackgroundTextBox.Text;
+                u.BusinessCard = businessCardTextBox.Text;
+                u.QrCodeBackground = qrCodeBackgroundTextBox.Text;
                 xmlSerializer.Serialize(fs, u);
                 // The message box appears inside the using block, so the stream stays open and
                 // unflushed until the user dismisses it.
@@ -261,6 +270,12 @@ namespace windows {
                 if(alwaysTopCheckBox.Checked == false) {
                     u.AlwaysTop = 0;
                 }
+                if(exitWithSoftwareCheckBox.Checked == true) {
+                    u.ExitWithSoftware = 1;
+                }
+                if(exitWithSoftwareCheckBox.Checked == false) {
+                    u.ExitWithSoftware = 0;
+                }
                 if(exitWhenCloseCheckBox.Checked == true) {
                     u.ExitWhenClose = 1;
                 }
@@ -269,6 +284,9 @@ namespace windows {
                 }
                 // Preserved for the same reason as in BasicSaveButton_Click.
                 u.ListenerPort = listenerPort;
+                u.MainBackground = mainBackgroundTextBox.Text;
+                u.BusinessCard = businessCardTextBox.Text;
+                u.QrCodeBackground = qrCodeBackgroundTextBox.Text;
                 xmlSerializer.Serialize(fs, u);
                 MessageBox.Show("修改系统基本设置成功！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }

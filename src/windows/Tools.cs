@@ -92,6 +92,9 @@ ref long lpGroupId, IntPtr lpReserved);
         [DllImport("wininet", CharSet = CharSet.Auto, SetLastError = true)]
         public static extern bool DeleteUrlCacheGroup(long GroupId,
 int dwFlags, IntPtr lpReserved);
+        //关闭缓存组或缓存条目的查找句柄
+        [DllImport("wininet", SetLastError = true)]
+        public static extern bool FindCloseUrlCache(IntPtr hEnumHandle);
 
         #region -- 删除浏览器历史纪律等 Dll声明 --
         //找到指定的url缓存条目
@@ -117,51 +120,37 @@ int dwFlags, IntPtr lpReserved);
         /// <summary>
         /// 清除url缓存的记录结构体
         /// </summary>
-        [StructLayout(LayoutKind.Explicit, Size = 80)]
+        [StructLayout(LayoutKind.Sequential)]
         public struct INTERNET_CACHE_ENTRY_INFOA
         {
             /// <summary>
-            /// Offsets step by 4 across the IntPtr fields, so this layout assumes 4-byte pointers.
-            /// Size pins the managed struct at 80 bytes.
+            /// Sequential layout puts each IntPtr at its natural alignment, so the struct matches
+            /// wininet's for 4-byte and 8-byte pointers alike.
             /// </summary>
-            [FieldOffset(0)]
             public UInt32 dwStructSize;
-            [FieldOffset(4)]
             public IntPtr lpszSourceUrlName;
-            [FieldOffset(8)]
             public IntPtr lpszLocalFileName;
-            [FieldOffset(12)]
             public uint CacheEntryType;
-            [FieldOffset(16)]
             public UInt32 dwUseCount;
-            [FieldOffset(20)]
             public UInt32 dwHitRate;
-            [FieldOffset(24)]
             public UInt32 dwSizeLow;
-            [FieldOffset(28)]
             public UInt32 dwSizeHigh;
-            [FieldOffset(32)]
             public System.Runtime.InteropServices.FILETIME LastModifiedTime;
-            [FieldOffset(40)]
             public System.Runtime.InteropServices.FILETIME ExpireTime;
-            [FieldOffset(48)]
             public System.Runtime.InteropServices.FILETIME LastAccessTime;
-            [FieldOffset(56)]
             public System.Runtime.InteropServices.FILETIME LastSyncTime;
-            [FieldOffset(64)]
             public IntPtr lpHeaderInfo;
-            [FieldOffset(68)]
             public uint dwHeaderInfoSize;
-            [FieldOffset(72)]
             public IntPtr lpszFileExtension;
-            [FieldOffset(76)]
             public uint dwReserved;
             /// <summary>
-            /// Shares offset 76 with dwReserved, so the two fields are one union slot and writing
-            /// either overwrites the other.
+            /// The same union slot as dwReserved, so reading or writing either is the other.
             /// </summary>
-            [FieldOffset(76)]
-            public uint dwExemptDelta;
+            public uint dwExemptDelta
+            {
+                get { return dwReserved; }
+                set { dwReserved = value; }
+            }
         }
         #endregion
 
@@ -194,6 +183,7 @@ int dwFlags, IntPtr lpReserved);
                 return;
             }
 
+            FindCloseUrlCache(Enumpointer);
             // This first call passes no buffer, only to learn the needed size, which comes back
             // through cacheEntryInfoBufferSize.
             Enumpointer = FindFirstUrlCacheEntry(null, IntPtr.Zero, ref cacheEntryInfoBufferSize);
@@ -213,7 +203,7 @@ int dwFlags, IntPtr lpReserved);
 
                 INTERNET_CACHE_ENTRY_INFOA internetCacheEntry = (INTERNET_CACHE_ENTRY_INFOA)Marshal.PtrToStructure(pointer, typeof(INTERNET_CACHE_ENTRY_INFOA));
                 cacheEntryInfoBufferSize = cacheEntryInfoBufferSizeInitial;
-                // The loop has no other exit than the break on 259 from the enumeration calls.
+                // The loop ends on 259 from the enumeration calls, or on any other failure.
                 Next = DeleteUrlCacheEntry(internetCacheEntry.lpszSourceUrlName);
                 if (!Next)
                     Next = FindNextUrlCacheEntry(Enumpointer, pointer, ref cacheEntryInfoBufferSize);
@@ -230,10 +220,13 @@ int dwFlags, IntPtr lpReserved);
                         pointer = Marshal.ReAllocHGlobal(pointer, (IntPtr)cacheEntryInfoBufferSizeInitial);
                         Next = FindNextUrlCacheEntry(Enumpointer, pointer, ref cacheEntryInfoBufferSize);
                     }
+                    else
+                        break;
                 }
             } while (true);
-            // Reached only through the break, so the buffer is freed once the enumeration reports
-            // no more items.
+            // Reached only through the breaks: no more items, or an error other than a buffer that
+            // must grow.
+            FindCloseUrlCache(Enumpointer);
             Marshal.FreeHGlobal(pointer);
             MessageBox.Show("Settings.xml");
         }

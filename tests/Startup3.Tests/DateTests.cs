@@ -39,6 +39,8 @@ namespace Startup3.Tests
             Assert.Equal(new DateTime(2023, 4, 20), LunarDate.LunarToSolar(2023, 3, 1, false));
             Assert.Equal(new DateTime(2023, 2, 20), LunarDate.LunarToSolar(2023, 2, 1, false));
             Assert.Equal(new DateTime(2023, 1, 22), LunarDate.LunarToSolar(2023, 1, 1, false));
+            //闰月之后的四月有30天，它的日数取自第5个月份
+            Assert.Equal(new DateTime(2023, 6, 17), LunarDate.LunarToSolar(2023, 4, 30, false));
         }
 
         [Fact]
@@ -49,6 +51,8 @@ namespace Startup3.Tests
             Assert.Throws<Exception>(() => LunarDate.LunarToSolar(2023, 13, 1, false));
             Assert.Throws<Exception>(() => LunarDate.LunarToSolar(2023, 1, 0, false));
             Assert.Throws<Exception>(() => LunarDate.LunarToSolar(2023, 1, 31, false));
+            //闰二月只有29天
+            Assert.Throws<Exception>(() => LunarDate.LunarToSolar(2023, 2, 30, true));
         }
     }
 }

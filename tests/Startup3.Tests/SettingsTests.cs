@@ -52,17 +52,45 @@ namespace Startup3.Tests
         }
 
         [Fact]
-        public void AdvancedNodeShowsAdvancedPage()
+        public void AdvancedPageSavesImagesAndKeepsFlags()
         {
-            using (windows.SystemSetting setting = new windows.SystemSetting())
+            string file = Path.Combine(WorkDir.Path, "Configuration.xml");
+            string original = File.ReadAllText(file);
+            try
             {
-                setting.Show();
-                Application.DoEvents();
-                TreeNode advanced = WorkDir.Field<TreeView>(setting, "settingsTreeView").Nodes[0].Nodes[1];
-                Assert.Equal("高级设置", advanced.Text);
-                Click(setting, advanced);
-                Assert.True(WorkDir.Field<Panel>(setting, "advancedPanel").Visible);
-                Assert.False(WorkDir.Field<Panel>(setting, "basicPanel").Visible);
+                using (windows.SystemSetting setting = new windows.SystemSetting())
+                {
+                    setting.Show();
+                    Application.DoEvents();
+                    TreeNode advanced = WorkDir.Field<TreeView>(setting, "settingsTreeView").Nodes[0].Nodes[1];
+                    Assert.Equal("高级设置", advanced.Text);
+                    Click(setting, advanced);
+                    Assert.True(WorkDir.Field<Panel>(setting, "advancedPanel").Visible);
+                    Assert.False(WorkDir.Field<Panel>(setting, "basicPanel").Visible);
+                    WorkDir.Field<TextBox>(setting, "mainBackgroundTextBox").Text = "/tmp/bg1.png";
+                    Timer closer = WorkDir.CloseDialogs();
+                    WorkDir.Field<Button>(setting, "advancedSaveButton").PerformClick();
+                    closer.Stop();
+                }
+                Assert.Contains("<ExitWithSoftware>1</ExitWithSoftware>", File.ReadAllText(file));
+                using (windows.SystemSetting setting = new windows.SystemSetting())
+                {
+                    setting.Show();
+                    Application.DoEvents();
+                    Assert.Equal("/tmp/bg1.png", WorkDir.Field<TextBox>(setting, "mainBackgroundTextBox").Text);
+                }
+                //没有配置文件时也能打开
+                File.Delete(file);
+                using (windows.SystemSetting setting = new windows.SystemSetting())
+                {
+                    setting.Show();
+                    Application.DoEvents();
+                    Assert.False(WorkDir.Field<CheckBox>(setting, "alwaysTopCheckBox").Checked);
+                }
+            }
+            finally
+            {
+                File.WriteAllText(file, original);
             }
         }
 

@@ -89,6 +89,10 @@ namespace Startup3.Tests
                     Assert.True(middle.B > middle.R, middle.ToString());
                 }
                 Assert.False(File.Exists(log));
+                window.Dispose();
+                //日历释放后定时器停止，背景图也已释放
+                Assert.False(WorkDir.Field<Timer>(calendar, "timertick").Enabled);
+                Assert.Throws<System.ArgumentException>(() => calendar.res.Width);
             }
         }
 
