@@ -240,8 +240,12 @@ namespace Communication
                 ThreadHandler.StartThread(new ThreadStart(this.ThreadHandler_Proc));
                 return true;
             }
-            catch
+            catch (Exception e)
             {
+                //连接服务器或打开本地监听失败：稍后重新连接
+                LogRecord.WriteLog(e.Message + "\r\n" + e.StackTrace);
+                NeedReconnect = true;
+                StartReconnectThread();
                 return false;
             }
         }
@@ -285,10 +289,11 @@ namespace Communication
             int finalConnectedID = 0;
             //快速筛选，找出延时最小的那一个并且选择通道构建链接
             int minDelay = 0;
-            minDelay = testResult[0];
+            minDelay = 999999;
             for (int i = 1; i < testResult.Length + 1; i++)
             {
-                if (minDelay >= testResult[i - 1])
+                //不通的通道（负数或999999）不参与比较
+                if (testResult[i - 1] >= 0 && minDelay >= testResult[i - 1])
                 {
                     finalConnectedID = i;
                     minDelay = testResult[i - 1];
@@ -323,7 +328,8 @@ namespace Communication
                     if (_client.SOCKET.Poll(1000 * 1000, SelectMode.SelectRead))
                     {
                         byte[] recvByte = new byte[Marshal.SizeOf(new PacketHeader())];
-                        int recvLen = _client.SOCKET.Receive(recvByte);
+                        SocketError recvError;
+                        int recvLen = _client.SOCKET.Receive(recvByte, 0, recvByte.Length, SocketFlags.None, out recvError);
                         if (recvLen > 0)
                         {
                             PacketHeader recvStruct = (PacketHeader)StructOperations.ByteToStruct(recvByte);
@@ -347,6 +353,10 @@ namespace Communication
                                         Array.Clear(dataBuf, 0, dataBuf.Length);
                                         int recv = _client.SOCKET.Receive(dataBuf, 0, _msgLen2
                                           - recvBufLen, SocketFlags.None);
+                                        if (recv == 0)
+                                        {
+                                            throw new SocketException((int)SocketError.ConnectionReset);
+                                        }
                                         byte[] dataRecv = new byte[recv];
                                         for (int i = 0; i < recv; i++)
                                         {
@@ -355,9 +365,13 @@ namespace Communication
                                         dataRecv.CopyTo(recvMsg, recvBufLen);
                                         recvBufLen = recvBufLen + recv;
                                     }
-                                    catch
+                                    catch (Exception e)
                                     {
-                                        ;
+                                        //登录应答没有收全：断开了，稍后重新连接
+                                        LogRecord.WriteLog(e.Message + "\r\n" + e.StackTrace);
+                                        NeedReconnect = true;
+                                        StartReconnectThread();
+                                        return;
                                     }
                                 }
                                 dataBuf = null;
@@ -403,6 +417,12 @@ namespace Communication
                                 }
                             }
                         }
+                        else
+                        {
+                            //登录应答没有收到：连接已断开，稍后重新连接
+                            NeedReconnect = true;
+                            StartReconnectThread();
+                        }
                     }
                 }
             }
@@ -429,7 +449,9 @@ namespace Communication
                         ThreadHandler.StopThread();
                         _client.ClearQueue();
                         ThreadRecv.StopThread();
+                        _server.SOCKET.Close();//关闭本地监听，让接受线程退出
                         _client.StopTimer();//关闭定时器
+                        _client._heartBreak.Elapsed -= new System.Timers.ElapsedEventHandler(beatProc);
                         ThreadBreak.StopThread();//停止接收服务器信息
                         _client.ClearQueue();
                         socketHandler.Clear();
@@ -499,7 +521,7 @@ namespace Communication
                 QueueMenber Menu = new QueueMenber();
                 Menu.WebSocket = socket;
                 string mer = "";
-                mer += mer + length1 + "|" + function_id + "|" + boolEnc + "|" + msg + "|";
+                mer += mer + length1 + "|" + function_id + "|" + boolEnc + "|" + msg;
                 Menu.ReqMessage = mer;
                 _client.Enqueue(Menu);
                 mer = null;
@@ -561,6 +583,11 @@ namespace Communication
                                 Array.Clear(dataBuf, 0, dataBuf.Length);
                                 int recv = _client.SOCKET.Receive(dataBuf, 0, _msgLen2
                                   - recvBufLen, SocketFlags.None);
+                                if (recv == 0)
+                                {
+                                    //服务器在报文中途关闭了连接
+                                    throw new SocketException((int)SocketError.ConnectionReset);
+                                }
                                 byte[] dataRecv = new byte[recv];
                                 for (int i = 0; i < recv; i++)
                                 {
@@ -572,6 +599,8 @@ namespace Communication
                             catch (Exception e)
                             {
                                 LogRecord.WriteLog(e.Message + "\r\n" + e.StackTrace);
+                                //按断线处理
+                                throw;
                             }
                         }
                         dataBuf = null;
@@ -687,7 +716,7 @@ namespace Communication
                                         unzipMsg = null;
                                         break;
                                     }
-                                    FileStream fs = new FileStream(receivedPath, FileMode.OpenOrCreate);
+                                    FileStream fs = new FileStream(receivedPath, FileMode.Create);
                                     fs.Write(unzipMsg, 0, unzipMsg.Length);
                                     fs.Close();
 
@@ -832,7 +861,8 @@ namespace Communication
                     {
                         QueueMenber Menu = new QueueMenber();
                         Menu = (QueueMenber)_client.DeQueue();
-                        string[] StrBuffer = Menu.ReqMessage.Split(new char[] { '|' });
+                        //报文放在最后一段，其中的'|'不再分割
+                        string[] StrBuffer = Menu.ReqMessage.Split(new char[] { '|' }, 4);
 
                         byte[] packing = new byte[Marshal.SizeOf(new PacketHeader())];
                         //不需要返回数据的交易直接发送
@@ -904,7 +934,10 @@ namespace Communication
                    
                     int n = socket.Receive(_recBuf);//接受数据
                     if (n < 1)
+                    {
+                        socket.Close();
                         continue;
+                    }
                     if (Encoding.Default.GetString(_recBuf, 0, n).Contains("Content-Type: Destination"))
                     {
                         string FundAccount = Encoding.Default.GetString(_recBuf, 0, n).Replace("Content-Type: Destination", "");
@@ -916,6 +949,7 @@ namespace Communication
                         pps.clear();
                         pps.addNodeInMem("Message", FundAccount);
                         EnqueueRequest(null, pps.doc().Length, 200, 1, pps.doc());
+                        socket.Close();
                     }
                     else if ((IntPtr)GetClientHandle() == this.ClientHandle || Encoding.Default.GetString(_recBuf, 0, n).Contains("Content-Type: Transaction"))
                     {
@@ -958,6 +992,11 @@ namespace Communication
                                     }
                                     if (recvBytes > 0)
                                     {
+                                        //请求头加正文超过缓冲区时先放大缓冲区
+                                        if (n + ret > _recBuf.Length)
+                                        {
+                                            Array.Resize(ref _recBuf, n + ret);
+                                        }
                                         buff1.CopyTo(_recBuf, n);
                                     }
                                     buff1 = null;
@@ -966,14 +1005,21 @@ namespace Communication
                             pps.clear();
                             pps.addNodeInMem("Message", INIConfig.ReadString("MajorSetting", "ActiveFundAccount",""));
                             pps.addNodeInMem("RequestMessage", Encoding.UTF8.GetString(_recBuf, 0, n + ret));
+                            //将socket句柄存入字典，要在请求入队之前，应答才找得到它
+                            lock (socketHandler)
+                            {
+                                socketHandler.Add(socket.Handle.ToInt32(), socket);
+                            }
                             EnqueueRequest(socket, pps.doc().Length, 400, 1, pps.doc());
-                            //将socket句柄存入字典
-                            socketHandler.Add(socket.Handle.ToInt32(), socket);
                         }
                         catch (Exception E)
                         {
                             LogRecord.WriteLog(E.Message + "\r\n" + E.StackTrace);
                         }
+                    }
+                    else
+                    {
+                        socket.Close();
                     }
                 }
                 catch (SocketException e)
@@ -1045,13 +1091,16 @@ namespace Communication
         {
             if (socketHandler != null)
             {
-                foreach (KeyValuePair<int, Socket> items in socketHandler)
+                lock (socketHandler)
                 {
-                    if (items.Key == socketHanlde)
+                    foreach (KeyValuePair<int, Socket> items in socketHandler)
                     {
-                        Socket temp = items.Value;
-                        socketHandler.Remove(items.Key);
-                        return temp;
+                        if (items.Key == socketHanlde)
+                        {
+                            Socket temp = items.Value;
+                            socketHandler.Remove(items.Key);
+                            return temp;
+                        }
                     }
                 }
             }

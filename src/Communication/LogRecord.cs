@@ -56,13 +56,15 @@ namespace Communication
                         System.IO.File.Create(Environment.CurrentDirectory + GetInfo._LogPosion).Close();
                     }
                 }
-                StreamWriter sw = File.AppendText(Environment.CurrentDirectory + GetInfo._LogPosion);
-                // Each entry is three lines: local timestamp, message, blank separator.
-                sw.WriteLine(System.DateTime.Now.ToString());
-                sw.WriteLine(log);
-                sw.WriteLine();
-                sw.Flush();
-                sw.Close();
+                using (StreamWriter sw = File.AppendText(Environment.CurrentDirectory + GetInfo._LogPosion))
+                {
+                    // Each entry is three lines: local timestamp, message, blank separator.
+                    sw.WriteLine(System.DateTime.Now.ToString());
+                    sw.WriteLine(log);
+                    sw.WriteLine();
+                    sw.Flush();
+                    sw.Close();
+                }
                 return true;
             }
             catch (System.Exception)
@@ -112,12 +114,11 @@ namespace Communication
             ms.Position = 0;
             DeflateStream dfs = new DeflateStream(ms, CompressionMode.Decompress);
             dfs.Flush();
-            // A single Read fills at most 4352 bytes, which is 2176 UTF-16 characters.
-            int Length = 4352;
-            byte[] int_array_new = new byte[Length];
-            int realLen = dfs.Read(int_array_new, 0, Length);
+            // Reads to the end of the stream, so the whole text comes back however long it is.
+            MemoryStream int_array_new = new MemoryStream();
+            dfs.CopyTo(int_array_new);
             dfs.Close();
-            return Encoding.Unicode.GetString(int_array_new, 0, realLen);
+            return Encoding.Unicode.GetString(int_array_new.ToArray());
         }
     }
 }

@@ -91,7 +91,7 @@ namespace NetworkProbe
         {
             if (!IsSafeHost(destion))
                 return 0.0f;
-            return ExecuteCMD(string.Format("ping -l {1} -n {2} -w {3} {0}", destion, MSGsize, MsgCount, timeout), MsgCount);
+            return ExecuteCMD(string.Format("ping -l {1} -n {2} -w {3} {0}", destion, MSGsize, MsgCount, timeout), MSGsize);
         }
 
     }

@@ -244,7 +244,7 @@ namespace DealServer
         /// <summary>
         /// 报头加压缩后的报文；name不为空时放在reserved中（301的文件名）
         /// </summary>
-        private static byte[] Packet(int functionId, int handle, string name, string message)
+        public static byte[] Packet(int functionId, int handle, string name, string message)
         {
             int length = Encoding.UTF8.GetByteCount(message);
             byte[] zipped = new byte[length + 100];

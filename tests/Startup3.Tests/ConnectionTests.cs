@@ -132,13 +132,78 @@ namespace Startup3.Tests
         [Fact]
         public void LogsInAgainAfterServerRestarts()
         {
-            int mark = link.Mark();
-            link.Server.Stop();
-            link.Wait(mark, 111, "", 10);
-            link.Server.Start(link.Port);
-            link.Wait(mark, 110, "", 25);
-            link.Wait(mark, 300, "", 15);
-            link.Wait(mark, 200, "", 15);
+            for (int round = 0; round < 2; round++)
+            {
+                int listenerPort = link.Com.ListenerPORT;
+                int mark = link.Mark();
+                if (round == 1)
+                {
+                    //第二轮：服务器只发出报头就关闭，正文中途断开
+                    link.Server.Broadcast(StructOperations.creatStruct(64, 64, 201, 'M', 1, 0, new byte[Marshal.SizeOf(typeof(PacketHeader))]));
+                }
+                link.Server.Stop();
+                link.Wait(mark, 111, "", 10);
+                link.Server.Start(link.Port);
+                link.Wait(mark, 110, "", 25);
+                link.Wait(mark, 300, "", 15);
+                link.Wait(mark, 200, "", 15);
+                //旧的本地监听已关闭：原来的端口要么又是新的监听，要么连不上
+                if (link.Com.ListenerPORT != listenerPort)
+                {
+                    Assert.Throws<SocketException>(() => new TcpClient("127.0.0.1", listenerPort));
+                }
+            }
+        }
+
+        [Fact]
+        public void LoginRetriesAfterFailedListenerOrBrokenReply()
+        {
+            //假服务器；客户端要用的本地监听端口先被占用（只绑定不监听），打开监听失败
+            int port = LinkFixture.FreePort();
+            string original = WorkDir.PointClientAt(port);
+            string configuration = File.ReadAllText(Path.Combine(WorkDir.Path, "Configuration.xml"));
+            TcpListener listener = new TcpListener(IPAddress.Loopback, port);
+            listener.Start();
+            Socket blocker = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            blocker.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, false);
+            blocker.Bind(new IPEndPoint(IPAddress.Loopback, Communication.Tools.GetFirstAvailablePort()));
+            Connection com = new Connection();
+            com.EventHandler += delegate { };
+            com.StartLinkTest();
+            Accept(listener, 10, 1).Close();
+            Accept(listener, 10, 2).Close();
+            blocker.Close();
+            //10秒后重连：登录应答只有报头就断开
+            Accept(listener, 20, 3).Close();
+            using (Socket login = Accept(listener, 10, 4))
+            {
+                byte[] head = new byte[Marshal.SizeOf(typeof(PacketHeader))];
+                login.ReceiveTimeout = 10000;
+                login.Receive(head);
+                login.Receive(new byte[4096]);
+                login.Send(StructOperations.creatStruct(64, 64, 100, 'M', 1, 0, new byte[head.Length]));
+            }
+            //10秒后再次重连；这次不应答，客户端不再重连
+            Accept(listener, 20, 5).Close();
+            using (Accept(listener, 10, 6))
+            {
+                Thread.Sleep(3000);
+            }
+            listener.Stop();
+            WorkDir.Field<System.Timers.Timer>(com, "ReconnectTimer").Stop();
+            File.WriteAllText(Path.Combine(WorkDir.Path, "ClientSetting.xml"), original);
+            File.WriteAllText(Path.Combine(WorkDir.Path, "Configuration.xml"), configuration);
+        }
+
+        private static Socket Accept(TcpListener listener, int seconds, int number)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!listener.Pending())
+            {
+                Assert.True(watch.Elapsed.TotalSeconds < seconds, "no connection " + number);
+                Thread.Sleep(20);
+            }
+            return listener.AcceptSocket();
         }
 
         [Fact]
@@ -209,20 +274,31 @@ namespace Startup3.Tests
             link.Server.Broadcast(300, list);
             link.Wait(mark, 300, "", 10);
             Assert.Equal(2, File.ReadAllLines(Path.Combine(WorkDir.Path, "LocalLog.LOG")).Length);
+            //较短的新文件覆盖较长的旧文件
+            File.WriteAllText(Path.Combine(received, "notice.txt"), "notice, an older and longer text");
+            mark = link.Mark();
+            link.Server.Broadcast(DealServer.DealServer.Packet(301, 0, "notice.txt", "notice"));
+            link.Wait(mark, 300, "", 10);
+            Assert.Equal("notice", File.ReadAllText(Path.Combine(received, "notice.txt")));
         }
 
         [Fact]
         public void BrowserBridgeSwitchesAccountAndRelaysTransaction()
         {
             int mark = link.Mark();
-            Browser("Content-Type: DestinationA002", false);
+            //切换账号的通知没有应答，本地连接随即关闭
+            Assert.Equal("", Browser("Content-Type: DestinationA002", true));
             link.Wait(mark, 100, "A002", 10);
             Assert.Equal("A002", link.Com.INIConfig.ReadString("MajorSetting", "ActiveFundAccount", ""));
-            string answer = Browser("POST /order HTTP/1.1\r\nHost: 127.0.0.1\r\nContent-Type: Transaction\r\nContent-Length: 11\r\n\r\ncode=600000", true);
+            string answer = Browser("POST /order HTTP/1.1\r\nHost: 127.0.0.1\r\nContent-Type: Transaction\r\nContent-Length: 18\r\n\r\ncode=600000|600001", true);
             Assert.StartsWith("HTTP/1.1 200 OK", answer);
             Assert.Contains("account: A002", answer);
             Assert.Contains("request: POST /order HTTP/1.1", answer);
-            Assert.Contains("body: code=600000", answer);
+            Assert.Contains("body: code=600000|600001\r\n", answer);
+            //请求头先到，超过2048字节的正文随后到
+            string body = "code=" + new string('7', 3000);
+            answer = Browser("POST /order HTTP/1.1\r\nHost: 127.0.0.1\r\nContent-Type: Transaction\r\nContent-Length: 3005\r\n\r\n", true, body);
+            Assert.Contains("body: " + body + "\r\n", answer);
         }
 
         [Fact]
@@ -280,13 +356,19 @@ namespace Startup3.Tests
         /// <summary>
         /// 浏览器一侧：发送请求，需要时读到连接关闭
         /// </summary>
-        private string Browser(string request, bool readAnswer)
+        private string Browser(string request, bool readAnswer, string later = null)
         {
             using (TcpClient browser = new TcpClient("127.0.0.1", link.Com.ListenerPORT))
             {
                 NetworkStream stream = browser.GetStream();
                 byte[] bytes = Encoding.UTF8.GetBytes(request);
                 stream.Write(bytes, 0, bytes.Length);
+                if (later != null)
+                {
+                    Thread.Sleep(300);
+                    bytes = Encoding.UTF8.GetBytes(later);
+                    stream.Write(bytes, 0, bytes.Length);
+                }
                 if (!readAnswer)
                 {
                     return "";

@@ -54,6 +54,8 @@ namespace Startup3.Tests
         {
             string text = "资金账号 A001 的消息";
             Assert.Equal(text, LogRecord.DeCompress(LogRecord.Compress(text)));
+            string longest = string.Concat(Enumerable.Range(0, 4096).Select(i => (char)('一' + i)));
+            Assert.Equal(longest, LogRecord.DeCompress(LogRecord.Compress(longest)));
             Assert.Throws<System.ArgumentException>(() => LogRecord.Compress(null));
             Assert.Throws<System.ArgumentException>(() => LogRecord.Compress(new string('a', 4097)));
         }
