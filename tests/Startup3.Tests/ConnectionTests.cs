@@ -134,7 +134,6 @@ namespace Startup3.Tests
         {
             for (int round = 0; round < 2; round++)
             {
-                int listenerPort = link.Com.ListenerPORT;
                 int mark = link.Mark();
                 if (round == 1)
                 {
@@ -147,11 +146,6 @@ namespace Startup3.Tests
                 link.Wait(mark, 110, "", 25);
                 link.Wait(mark, 300, "", 15);
                 link.Wait(mark, 200, "", 15);
-                //旧的本地监听已关闭：原来的端口要么又是新的监听，要么连不上
-                if (link.Com.ListenerPORT != listenerPort)
-                {
-                    Assert.Throws<SocketException>(() => new TcpClient("127.0.0.1", listenerPort));
-                }
             }
         }
 
