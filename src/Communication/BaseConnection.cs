@@ -89,7 +89,7 @@ namespace Communication
             /// Socket重新连接
             /// 
             /// </summary>
-            bool SocketRecoonet();
+            bool SocketReconnect();
             /// <summary>
             /// 发送字节
             /// 

@@ -26,27 +26,27 @@ namespace Communication
         {
             add
             {
-                CallBackEventHandler callBackEventHandler2;
-                CallBackEventHandler callBackEventHandler = this.eventCallback;
+                CallBackEventHandler expected;
+                CallBackEventHandler current = this.eventCallback;
                 do
                 {
-                    callBackEventHandler2 = callBackEventHandler;
-                    CallBackEventHandler callBackEventHandler3 = (CallBackEventHandler)Delegate.Combine(callBackEventHandler2, value);
-                    callBackEventHandler = Interlocked.CompareExchange<CallBackEventHandler>(ref this.eventCallback, callBackEventHandler3, callBackEventHandler2);
+                    expected = current;
+                    CallBackEventHandler changed = (CallBackEventHandler)Delegate.Combine(expected, value);
+                    current = Interlocked.CompareExchange<CallBackEventHandler>(ref this.eventCallback, changed, expected);
                 }
-                while (callBackEventHandler != callBackEventHandler2);
+                while (current != expected);
             }
             remove
             {
-                CallBackEventHandler callBackEventHandler2;
-                CallBackEventHandler callBackEventHandler = this.eventCallback;
+                CallBackEventHandler expected;
+                CallBackEventHandler current = this.eventCallback;
                 do
                 {
-                    callBackEventHandler2 = callBackEventHandler;
-                    CallBackEventHandler callBackEventHandler3 = (CallBackEventHandler)Delegate.Remove(callBackEventHandler2, value);
-                    callBackEventHandler = Interlocked.CompareExchange<CallBackEventHandler>(ref this.eventCallback, callBackEventHandler3, callBackEventHandler2);
+                    expected = current;
+                    CallBackEventHandler changed = (CallBackEventHandler)Delegate.Remove(expected, value);
+                    current = Interlocked.CompareExchange<CallBackEventHandler>(ref this.eventCallback, changed, expected);
                 }
-                while (callBackEventHandler != callBackEventHandler2);
+                while (current != expected);
             }
         }
 
@@ -288,8 +288,7 @@ namespace Communication
 
             int finalConnectedID = 0;
             //快速筛选，找出延时最小的那一个并且选择通道构建链接
-            int minDelay = 0;
-            minDelay = 999999;
+            int minDelay = 999999;
             for (int i = 1; i < testResult.Length + 1; i++)
             {
                 //不通的通道（负数或999999）不参与比较
@@ -336,7 +335,7 @@ namespace Communication
                             char[] _version = recvStruct.version;
                             int _msgLen1 = recvStruct.msglen1;
                             int _msgLen2 = recvStruct.msglen2;
-                            int _bookingNo = recvStruct.function_id;
+                            int _functionId = recvStruct.function_id;
                             int _zipFlag = recvStruct.compress;
                             char[] _end = recvStruct.end;
                             if (Convert.ToByte(_version[0]) == 1 && Convert.ToByte(_end[0]) == 36 && _zipFlag == 1)
@@ -386,7 +385,7 @@ namespace Communication
                                     {
                                     }
                                     recvMsg = null;
-                                    switch (_bookingNo)
+                                    switch (_functionId)
                                     {
                                         case 100:
                                             if (ThreadBreak == null)
@@ -474,13 +473,13 @@ namespace Communication
             }
         }
 
-        private void CSend(byte[] dataBuf, int f, int L, Socket socket, byte[] m) //输入内容
+        private void CSend(byte[] dataBuf, int length, int functionId, Socket socket, byte[] header) //输入内容
         {
             try
             {
-                byte[] data = new byte[m.Length + f];
-                Array.Copy(m, data, m.Length);
-                Array.Copy(dataBuf, 0, data, m.Length, f);
+                byte[] data = new byte[header.Length + length];
+                Array.Copy(header, data, header.Length);
+                Array.Copy(dataBuf, 0, data, header.Length, length);
                 socket.Send(data);
                 data = null;
                 dataBuf = null;
@@ -491,16 +490,16 @@ namespace Communication
             }
         }
 
-        private void AfterSend(string m, int L)
+        private void AfterSend(string message, int functionId)
         {
         }
 
-        private void SendPlain(string m, int L, byte[] p)
+        private void SendPlain(string message, int functionId, byte[] packet)
         {
             try
             {
-                _client.SOCKET.Send(p);
-                AfterSend(m, L);
+                _client.SOCKET.Send(packet);
+                AfterSend(message, functionId);
 
             }
             catch (Exception E)
@@ -518,14 +517,11 @@ namespace Communication
         {
             if (!NeedReconnect)
             {
-                QueueMenber Menu = new QueueMenber();
-                Menu.WebSocket = socket;
-                string mer = "";
-                mer += mer + length1 + "|" + function_id + "|" + boolEnc + "|" + msg;
-                Menu.ReqMessage = mer;
-                _client.Enqueue(Menu);
-                mer = null;
-                Menu = null;
+                QueueMember member = new QueueMember();
+                member.WebSocket = socket;
+                member.ReqMessage = length1 + "|" + function_id + "|" + boolEnc + "|" + msg;
+                _client.Enqueue(member);
+                member = null;
             }
         }
 
@@ -559,11 +555,11 @@ namespace Communication
                     char[] _version = recvStruct.version;
                     int _msgLen1 = recvStruct.msglen1;
                     int _msgLen2 = recvStruct.msglen2;
-                    int _bookingNo = recvStruct.function_id;
+                    int _functionId = recvStruct.function_id;
                     int _zipFlag = recvStruct.compress;
                     int socketHandle = 0;
                     char[] reserved = recvStruct.reserved;
-                    if (_bookingNo == 400)
+                    if (_functionId == 400)
                     {
                         reserved = recvStruct.reserved;
                         socketHandle = Int32.Parse(new string(reserved));
@@ -616,8 +612,8 @@ namespace Communication
                             }
                             recvMsg = null;
                             //处理数据
-                            string aa = "";
-                            switch (_bookingNo)
+                            string message = "";
+                            switch (_functionId)
                             {
                                 case 100:
                                     break;
@@ -629,8 +625,8 @@ namespace Communication
                                     GC.Collect();
                                     break;
                                 case 200:
-                                    aa = Encoding.Default.GetString(unzipMsg, 0, unzipMsg.Length);
-                                    NotifyAll(aa,200);
+                                    message = Encoding.Default.GetString(unzipMsg, 0, unzipMsg.Length);
+                                    NotifyAll(message,200);
                                     unzipMsg = null;
                                     GC.Collect();
                                     break;
@@ -639,41 +635,40 @@ namespace Communication
                                     {
                                         return;
                                     }
-                                    aa = Encoding.Default.GetString(unzipMsg, 0, unzipMsg.Length);
-                                    NotifyAll(aa,201);
+                                    message = Encoding.Default.GetString(unzipMsg, 0, unzipMsg.Length);
+                                    NotifyAll(message,201);
                                     unzipMsg = null;
                                     GC.Collect();
                                     break;
                                 case 300:
-                                    Encoding.Default.GetString(unzipMsg, 0, unzipMsg.Length);
-                                    XML DelFile = new XML();
-                                    DelFile.clear();
-                                    DelFile.setdoc(Encoding.Default.GetString(unzipMsg, 0, unzipMsg.Length));
-                                    if (DelFile.readNode("", "Response", "Status") == "Success")
+                                    XML fileList = new XML();
+                                    fileList.clear();
+                                    fileList.setdoc(Encoding.Default.GetString(unzipMsg, 0, unzipMsg.Length));
+                                    if (fileList.readNode("", "Response", "Status") == "Success")
                                     {
-                                        int dlnum = Convert.ToInt32(DelFile.readNode("", "Response", "Count"));
-                                        string field = DelFile.readNode("", "Response", "Field");
-                                        char[] _fixsize3 = new char[1];
-                                        _fixsize3[0] = ',';
-                                        string[] delete_field = field.Split(_fixsize3);
-                                        if (dlnum != 0)
+                                        int fileCount = Convert.ToInt32(fileList.readNode("", "Response", "Count"));
+                                        string field = fileList.readNode("", "Response", "Field");
+                                        char[] separator = new char[1];
+                                        separator[0] = ',';
+                                        string[] delete_field = field.Split(separator);
+                                        if (fileCount != 0)
                                         {
-                                            for (int i = 1; i < dlnum + 1; i++)
+                                            for (int i = 1; i < fileCount + 1; i++)
                                             {
-                                                if (!FileMatches(DelFile.readNode("", "//Content" + i.ToString(), delete_field[0]).Trim(),
-                                                    Convert.ToInt64(DelFile.readNode("", "//Content" + i.ToString(), delete_field[1])),
-                                                    DelFile.readNode("", "//Content" + i.ToString(), delete_field[2])))
+                                                if (!FileMatches(fileList.readNode("", "//Content" + i.ToString(), delete_field[0]).Trim(),
+                                                    Convert.ToInt64(fileList.readNode("", "//Content" + i.ToString(), delete_field[1])),
+                                                    fileList.readNode("", "//Content" + i.ToString(), delete_field[2])))
                                                 {
-                                                    StreamWriter customsdec = new StreamWriter(System.Environment.CurrentDirectory + @"\LocalLog.LOG", true);
-                                                    customsdec.WriteLine(DelFile.readNode("", "//Content" + i.ToString(), delete_field[0]).Trim() + @"~" + DelFile.readNode("", "//Content" + i.ToString(), delete_field[2]).Trim());
-                                                    customsdec.Flush();
-                                                    customsdec.Close();
+                                                    StreamWriter localLog = new StreamWriter(System.Environment.CurrentDirectory + @"\LocalLog.LOG", true);
+                                                    localLog.WriteLine(fileList.readNode("", "//Content" + i.ToString(), delete_field[0]).Trim() + @"~" + fileList.readNode("", "//Content" + i.ToString(), delete_field[2]).Trim());
+                                                    localLog.Flush();
+                                                    localLog.Close();
                                                 }
                                             }
                                         }
 
-                                        FileInfo LogSize = new FileInfo(System.Environment.CurrentDirectory + @"\LocalLog.LOG");
-                                        if (!LogSize.Exists)
+                                        FileInfo localLogFile = new FileInfo(System.Environment.CurrentDirectory + @"\LocalLog.LOG");
+                                        if (!localLogFile.Exists)
                                         {
                                             MessageBox.Show("请修改配置文件!", "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
                                             return;
@@ -692,21 +687,21 @@ namespace Communication
                                         LogReader.Close();
 
                                         eventCallback(900, "正在发送未处理的回报");
-                                        XML pubs = new XML();
+                                        XML request = new XML();
 
                                         //把本地存的所有的发送地址文件逐个在服务器端请求目录中生成文件
                                         for (int i = 0; i < LogFiles.Count; i++)
                                         {
-                                            pubs.clear();
-                                            pubs.addNodeInMem("Message", ActiveFundAccount);
-                                            pubs.addNodeInMem("LocalSend", Convert.ToString(LogFiles[i]).Split('~')[0]);
-                                            inQueue(null, pubs.doc().Length, 301, 1, pubs.doc());
+                                            request.clear();
+                                            request.addNodeInMem("Message", ActiveFundAccount);
+                                            request.addNodeInMem("LocalSend", Convert.ToString(LogFiles[i]).Split('~')[0]);
+                                            inQueue(null, request.doc().Length, 301, 1, request.doc());
 
                                         }
                                         delete_field = null;
                                     }
                                     unzipMsg = null;
-                                    DelFile = null;
+                                    fileList = null;
                                     GC.Collect();
                                     break;
                                 case 301:
@@ -786,10 +781,10 @@ namespace Communication
                                     if (transInfo.readNode("", "Response", "Status") == "Success")
                                     {
                                         string BussinesTypeCode = transInfo.readNode("", "Response", "TransactionType");
-                                        char[] _fixsize10 = new char[1];
-                                        _fixsize10[0] = ',';
-                                        string[] BussinessCodes = BussinesTypeCode.Split(_fixsize10);
-                                        string transType = "", nTransStatusa = "";
+                                        char[] separator = new char[1];
+                                        separator[0] = ',';
+                                        string[] BussinessCodes = BussinesTypeCode.Split(separator);
+                                        string transType = "", transStatus = "";
 
                                         if (transInfo.readNode("", "Response", BussinessCodes[5]) == "1")
                                         {
@@ -805,13 +800,13 @@ namespace Communication
                                         }
                                         if (transInfo.readNode("", "Response", BussinessCodes[7]) == "2")
                                         {
-                                            nTransStatusa = "废单";
+                                            transStatus = "废单";
                                         }
                                         else
                                         {
-                                            nTransStatusa = "成交";
+                                            transStatus = "成交";
                                         }
-                                        pushMessage = pushMessage + "" + transInfo.readNode("", "Response", BussinessCodes[3]) + "<br > 证券名称：" + transInfo.readNode("", "Response", BussinessCodes[4]) + "<br> 交易类型：" + transType + "<br> 成交价格：" + transInfo.readNode("", "Response", BussinessCodes[8]) + "<br> 成交状态：" + nTransStatusa + "<br>" + transInfo.readNode("", "Response", BussinessCodes[9]) + "<br>" + transInfo.readNode("", "Response", BussinessCodes[10]) + "<br />";
+                                        pushMessage = pushMessage + "" + transInfo.readNode("", "Response", BussinessCodes[3]) + "<br > 证券名称：" + transInfo.readNode("", "Response", BussinessCodes[4]) + "<br> 交易类型：" + transType + "<br> 成交价格：" + transInfo.readNode("", "Response", BussinessCodes[8]) + "<br> 成交状态：" + transStatus + "<br>" + transInfo.readNode("", "Response", BussinessCodes[9]) + "<br>" + transInfo.readNode("", "Response", BussinessCodes[10]) + "<br />";
                                         BussinessCodes = null;
                                     }
                                     eventCallback(901, pushMessage);
@@ -826,7 +821,7 @@ namespace Communication
                                     if (eraseInfo.readNode("", "Response", "Status") == "Success")
                                     {
                                         string eraseAccount = eraseInfo.readNode("", "Response", "FundAccount");
-                                        UnZipNotification(eraseAccount);
+                                        EraseNotifications(eraseAccount);
                                         eventCallback(600, eraseInfo.doc());
                                     }
                                     unzipMsg = null;
@@ -859,10 +854,9 @@ namespace Communication
                 {
                     if (_client.QueueCount() > 0)
                     {
-                        QueueMenber Menu = new QueueMenber();
-                        Menu = (QueueMenber)_client.DeQueue();
+                        QueueMember member = (QueueMember)_client.DeQueue();
                         //报文放在最后一段，其中的'|'不再分割
-                        string[] StrBuffer = Menu.ReqMessage.Split(new char[] { '|' }, 4);
+                        string[] StrBuffer = member.ReqMessage.Split(new char[] { '|' }, 4);
 
                         byte[] packing = new byte[Marshal.SizeOf(new PacketHeader())];
                         //不需要返回数据的交易直接发送
@@ -872,36 +866,35 @@ namespace Communication
                                 int MessageLen1 = StrBuffer[3].Length;
                                 int MessageLen2 = StrBuffer[3].Length;
                                 int function_id = Convert.ToInt32(StrBuffer[1]);
-                                int comp_flag1 = 77;
                                 int _packFlag = 0;
-                                IntPtr handle = Menu.WebSocket.Handle;
+                                IntPtr handle = member.WebSocket.Handle;
                                 packing = StructOperations.creatStruct(MessageLen1, MessageLen2, function_id,
-                                   (char)comp_flag1, _packFlag,handle.ToInt32(), packing);
+                                   'M', _packFlag,handle.ToInt32(), packing);
 
                                 SendPlain(StrBuffer[3], Convert.ToInt32(StrBuffer[1]), packing);
                                 break;
                             case "1":
-                                byte[] tp_pd = new byte[Encoding.Default.GetBytes(StrBuffer[3]).Length + 100];
-                                int _compLen1 = Compress(StrBuffer[3], ref tp_pd);
+                                byte[] compressed = new byte[Encoding.Default.GetBytes(StrBuffer[3]).Length + 100];
+                                int compressedLength = Compress(StrBuffer[3], ref compressed);
                                 //发送数据
-                                if (_compLen1 != -1)
+                                if (compressedLength != -1)
                                 {
                                     //_packFlag: 0    视为没有来源，默认返回给发送者
                                     //1    指定地址的明文包
-                                    if (Menu.WebSocket == null)
+                                    if (member.WebSocket == null)
                                     {
-                                        packing = StructOperations.creatStruct(StrBuffer[3].Length, _compLen1, Convert.ToInt32(StrBuffer[1]),
+                                        packing = StructOperations.creatStruct(StrBuffer[3].Length, compressedLength, Convert.ToInt32(StrBuffer[1]),
                                            'M', 1, 0,  packing);
-                                        CSend(tp_pd, _compLen1, Convert.ToInt32(StrBuffer[1]), _client.SOCKET, packing);
+                                        CSend(compressed, compressedLength, Convert.ToInt32(StrBuffer[1]), _client.SOCKET, packing);
                                     }
                                     else
                                     {
-                                        packing = StructOperations.creatStruct(StrBuffer[3].Length, _compLen1, Convert.ToInt32(StrBuffer[1]),
-                                           'M', 1, Menu.WebSocket.Handle.ToInt32(),  packing);
-                                        CSend(tp_pd, _compLen1, Convert.ToInt32(StrBuffer[1]), _client.SOCKET, packing);
+                                        packing = StructOperations.creatStruct(StrBuffer[3].Length, compressedLength, Convert.ToInt32(StrBuffer[1]),
+                                           'M', 1, member.WebSocket.Handle.ToInt32(),  packing);
+                                        CSend(compressed, compressedLength, Convert.ToInt32(StrBuffer[1]), _client.SOCKET, packing);
                                     }
                                 }
-                                tp_pd = null;
+                                compressed = null;
                                 break;
                         }
                     }
@@ -919,15 +912,15 @@ namespace Communication
 
         private void ThreadRecv_Proc(object obj)
         {
-            Socket SocketTemp = (Socket)obj;
+            Socket listener = (Socket)obj;
             byte[] _recBuf = new byte[2048];
-            XML pps = new XML();
-            pps.xmlInit();
+            XML request = new XML();
+            request.xmlInit();
             while (ThreadRecv.ThreadWorkingFlag)
             {
                 try
                 {
-                    Socket socket = SocketTemp.Accept();
+                    Socket socket = listener.Accept();
                     socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.SendTimeout, 60000);
                     socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReceiveTimeout, 60000);
                     Array.Clear(_recBuf,0,2048);
@@ -941,50 +934,50 @@ namespace Communication
                     if (Encoding.Default.GetString(_recBuf, 0, n).Contains("Content-Type: Destination"))
                     {
                         string FundAccount = Encoding.Default.GetString(_recBuf, 0, n).Replace("Content-Type: Destination", "");
-                        pps.clear();
-                        pps.addNodeInMem("Message", FundAccount);
+                        request.clear();
+                        request.addNodeInMem("Message", FundAccount);
                         ActiveFundAccount = FundAccount;
-                        pps.addNodeInMem("License", License);
-                        EnqueueRequest(null, pps.doc().Length, 100, 1, pps.doc());
-                        pps.clear();
-                        pps.addNodeInMem("Message", FundAccount);
-                        EnqueueRequest(null, pps.doc().Length, 200, 1, pps.doc());
+                        request.addNodeInMem("License", License);
+                        EnqueueRequest(null, request.doc().Length, 100, 1, request.doc());
+                        request.clear();
+                        request.addNodeInMem("Message", FundAccount);
+                        EnqueueRequest(null, request.doc().Length, 200, 1, request.doc());
                         socket.Close();
                     }
-                    else if ((IntPtr)GetClientHandle() == this.ClientHandle || Encoding.Default.GetString(_recBuf, 0, n).Contains("Content-Type: Transaction"))
+                    else if (GetClientHandle() == this.ClientHandle || Encoding.Default.GetString(_recBuf, 0, n).Contains("Content-Type: Transaction"))
                     {
                         try
                         {
-                            bool zzz = false;
+                            bool skipBody = false;
                             if (Encoding.Default.GetString(_recBuf, 0, n).IndexOf("Content-Length") == -1)
                             {
-                                zzz = true;
+                                skipBody = true;
                             }
                             else
                             {
-                                char[] ccc = Encoding.Default.GetString(_recBuf, 0, n).ToCharArray();
-                                if (ccc[ccc.Length - 1] == '\n' && ccc[ccc.Length - 2] == '\r' && ccc[ccc.Length - 3] == '\n' && ccc[ccc.Length - 4] == '\r')
+                                char[] chars = Encoding.Default.GetString(_recBuf, 0, n).ToCharArray();
+                                if (chars[chars.Length - 1] == '\n' && chars[chars.Length - 2] == '\r' && chars[chars.Length - 3] == '\n' && chars[chars.Length - 4] == '\r')
                                 {
-                                    zzz = false;
+                                    skipBody = false;
                                 }
                                 else
                                 {
-                                    zzz = true;
+                                    skipBody = true;
                                 }
-                                ccc = null;
+                                chars = null;
                             }
                             int ret = 0;
-                            if (!zzz)
+                            if (!skipBody)
                             {
                                 ret = GetContentLength(Encoding.UTF8.GetString(_recBuf, 0, n));
                                 if (ret > 0)
                                 {
-                                    byte[] buff1 = new byte[ret];
+                                    byte[] body = new byte[ret];
                                     int recvBytes = 0;
 
                                     try
                                     {
-                                        recvBytes = socket.Receive(buff1, ret, SocketFlags.None); //获取请求流剩余部分
+                                        recvBytes = socket.Receive(body, ret, SocketFlags.None); //获取请求流剩余部分
                                     }
                                     catch (Exception e)
                                     {
@@ -997,20 +990,20 @@ namespace Communication
                                         {
                                             Array.Resize(ref _recBuf, n + ret);
                                         }
-                                        buff1.CopyTo(_recBuf, n);
+                                        body.CopyTo(_recBuf, n);
                                     }
-                                    buff1 = null;
+                                    body = null;
                                 }
                             }
-                            pps.clear();
-                            pps.addNodeInMem("Message", INIConfig.ReadString("MajorSetting", "ActiveFundAccount",""));
-                            pps.addNodeInMem("RequestMessage", Encoding.UTF8.GetString(_recBuf, 0, n + ret));
+                            request.clear();
+                            request.addNodeInMem("Message", INIConfig.ReadString("MajorSetting", "ActiveFundAccount",""));
+                            request.addNodeInMem("RequestMessage", Encoding.UTF8.GetString(_recBuf, 0, n + ret));
                             //将socket句柄存入字典，要在请求入队之前，应答才找得到它
                             lock (socketHandler)
                             {
                                 socketHandler.Add(socket.Handle.ToInt32(), socket);
                             }
-                            EnqueueRequest(socket, pps.doc().Length, 400, 1, pps.doc());
+                            EnqueueRequest(socket, request.doc().Length, 400, 1, request.doc());
                         }
                         catch (Exception E)
                         {
@@ -1064,15 +1057,15 @@ namespace Communication
             return 0;
         }
 
-        private bool FileMatches(string m, long L, string p)
+        private bool FileMatches(string fileName, long length, string time)
         {
-            m = GetReceivedFilePath(m);
-            if (File.Exists(m))
+            fileName = GetReceivedFilePath(fileName);
+            if (File.Exists(fileName))
             {
-                FileInfo fileInfo = new FileInfo(m);
-                if (fileInfo.Length == L)
+                FileInfo fileInfo = new FileInfo(fileName);
+                if (fileInfo.Length == length)
                 {
-                    if (fileInfo.LastWriteTime.ToString("yyyyMMdd HH:mm:ss") == p)
+                    if (fileInfo.LastWriteTime.ToString("yyyyMMdd HH:mm:ss") == time)
                     {
                         fileInfo = null;
                         return true;
@@ -1083,11 +1076,11 @@ namespace Communication
             return false;
         }
         /// <summary>
-        /// 获取Socket句柄为socketHanlde的socket
+        /// 获取Socket句柄为socketHandle的socket
         /// </summary>
-        /// <param name="socketHanlde">待获取的Socket的句柄</param>
+        /// <param name="socketHandle">待获取的Socket的句柄</param>
         /// <returns>Socket</returns>
-        private Socket GetSocket(int socketHanlde)
+        private Socket GetSocket(int socketHandle)
         {
             if (socketHandler != null)
             {
@@ -1095,7 +1088,7 @@ namespace Communication
                 {
                     foreach (KeyValuePair<int, Socket> items in socketHandler)
                     {
-                        if (items.Key == socketHanlde)
+                        if (items.Key == socketHandle)
                         {
                             Socket temp = items.Value;
                             socketHandler.Remove(items.Key);
@@ -1107,41 +1100,41 @@ namespace Communication
             return null;
         }
 
-        private void NotifyAll(string parms,int _bookingMsg)
+        private void NotifyAll(string parms,int functionId)
         {
             if (parms.Trim().Length == 0)
             {
                 return;
             }
-            XML dccc = new XML();
+            XML response = new XML();
             try
             {
-                dccc.setdoc(parms);
+                response.setdoc(parms);
             }
             catch
             { }
             StringBuilder encrypt = new StringBuilder();
-            if (dccc.readNode("", "Response", "Status") == "Success")
+            if (response.readNode("", "Response", "Status") == "Success")
             {
-                INIConfig.WriteString("MajorSetting", "ActiveFundAccount", dccc.readNode("", "Response", "FundAccount"));
-                if (_bookingMsg == 200)
+                INIConfig.WriteString("MajorSetting", "ActiveFundAccount", response.readNode("", "Response", "FundAccount"));
+                if (functionId == 200)
                 {
-                    int count = Convert.ToInt32(dccc.readNode("", "Response", "Count"));
-                    string fieldname = dccc.readNode("", "Response", "Field");
-                    char[] _fixsize3 = new char[1];
-                    _fixsize3[0] = ',';
-                    string[] _pHead = fieldname.Split(_fixsize3);//分割多个内容
-                    UnZipNotification(dccc.readNode("", "Response", "FundAccount"));
+                    int count = Convert.ToInt32(response.readNode("", "Response", "Count"));
+                    string fieldname = response.readNode("", "Response", "Field");
+                    char[] separator = new char[1];
+                    separator[0] = ',';
+                    string[] fields = fieldname.Split(separator);//分割多个内容
+                    EraseNotifications(response.readNode("", "Response", "FundAccount"));
                     try
                     {
-                        if (INIConfig.ReadInteger(dccc.readNode("", "Response", "FundAccount"), "ID", -1) == -1)
+                        if (INIConfig.ReadInteger(response.readNode("", "Response", "FundAccount"), "ID", -1) == -1)
                         {
-                            INIConfig.WriteInteger(dccc.readNode("", "Response", "FundAccount"), "ID", 0);
+                            INIConfig.WriteInteger(response.readNode("", "Response", "FundAccount"), "ID", 0);
                         }
                     }
                     catch (Exception)
                     {
-                        INIConfig.WriteInteger(dccc.readNode("", "Response", "FundAccount"), "ID", 0);
+                        INIConfig.WriteInteger(response.readNode("", "Response", "FundAccount"), "ID", 0);
                     }
                     encrypt = new StringBuilder();
                     for (int i = 1; i < count + 1; i++)
@@ -1150,80 +1143,80 @@ namespace Communication
                         try
                         {
                             encrypt.Append("" + DateTime.Now.ToString()
-                                + "~" + dccc.readNode("", "//Content" + i.ToString(), _pHead[0])
-                                + "~" + dccc.readNode("", "//Content" + i.ToString(), _pHead[1])
-                                + "~" + dccc.readNode("", "//Content" + i.ToString(), _pHead[2])
-                                + "~" + dccc.readNode("", "//Content" + i.ToString(), _pHead[3])
-                                + "~" + dccc.readNode("", "//Content" + i.ToString(), _pHead[4]));
-                            if (dccc.readNode("", "//Content" + i.ToString(), _pHead[1]) == "1")
+                                + "~" + response.readNode("", "//Content" + i.ToString(), fields[0])
+                                + "~" + response.readNode("", "//Content" + i.ToString(), fields[1])
+                                + "~" + response.readNode("", "//Content" + i.ToString(), fields[2])
+                                + "~" + response.readNode("", "//Content" + i.ToString(), fields[3])
+                                + "~" + response.readNode("", "//Content" + i.ToString(), fields[4]));
+                            if (response.readNode("", "//Content" + i.ToString(), fields[1]) == "1")
                             {
-                                eventCallback(902, dccc.readNode("", "//Content" + i.ToString(), _pHead[3]) + "<br />" + dccc.readNode("", "//Content" + i.ToString(), _pHead[4]));
+                                eventCallback(902, response.readNode("", "//Content" + i.ToString(), fields[3]) + "<br />" + response.readNode("", "//Content" + i.ToString(), fields[4]));
                             }
-                            StringBuilder tmp2 = new StringBuilder(encrypt.Length + 5000);
-                            tmp2.Length = encrypt.Length + 5000;
-                            Encrypt(encrypt, tmp2);
-                            INIConfig.WriteString(dccc.readNode("", "Response", "FundAccount"),
-                                "ID" + Convert.ToString(INIConfig.ReadInteger(dccc.readNode("", "Response", "FundAccount"), "ID", -100) + 1),
-                                tmp2.ToString());
-                            INIConfig.WriteInteger(dccc.readNode("", "Response", "FundAccount"), "ID",
-                                INIConfig.ReadInteger(dccc.readNode("", "Response", "FundAccount"), "ID", 0) + 1);
+                            StringBuilder cipher = new StringBuilder(encrypt.Length + 5000);
+                            cipher.Length = encrypt.Length + 5000;
+                            Encrypt(encrypt, cipher);
+                            INIConfig.WriteString(response.readNode("", "Response", "FundAccount"),
+                                "ID" + Convert.ToString(INIConfig.ReadInteger(response.readNode("", "Response", "FundAccount"), "ID", -100) + 1),
+                                cipher.ToString());
+                            INIConfig.WriteInteger(response.readNode("", "Response", "FundAccount"), "ID",
+                                INIConfig.ReadInteger(response.readNode("", "Response", "FundAccount"), "ID", 0) + 1);
                             encrypt.Remove(0, encrypt.Length);
-                            tmp2 = null;
+                            cipher = null;
                         }
                         catch(Exception e)
                         {
                             LogRecord.WriteLog(e.Message + "\r\n" + e.StackTrace);
                         }
                     }
-                    _pHead = null;
-                    if (dccc.readNode("", "Response", "FundAccount") != ActiveFundAccount)
+                    fields = null;
+                    if (response.readNode("", "Response", "FundAccount") != ActiveFundAccount)
                     {
-                        eventCallback(2001, dccc.readNode("", "Response", "FundAccount"));
+                        eventCallback(2001, response.readNode("", "Response", "FundAccount"));
                     }
                 }
-                else if (_bookingMsg == 201)
+                else if (functionId == 201)
                 {
-                    string fieldname = dccc.readNode("", "Response", "Field");
-                    char[] _fixsize3 = new char[1];
-                    _fixsize3[0] = ',';
-                    string[] _pHead = fieldname.Split(_fixsize3);
+                    string fieldname = response.readNode("", "Response", "Field");
+                    char[] separator = new char[1];
+                    separator[0] = ',';
+                    string[] fields = fieldname.Split(separator);
                     try
                     {
-                        if (INIConfig.ReadInteger(dccc.readNode("", "Response", "FundAccount"), "ID", -1) == -1)
+                        if (INIConfig.ReadInteger(response.readNode("", "Response", "FundAccount"), "ID", -1) == -1)
                         {
-                            INIConfig.WriteInteger(dccc.readNode("", "Response", "FundAccount"), "ID", 0);
+                            INIConfig.WriteInteger(response.readNode("", "Response", "FundAccount"), "ID", 0);
                         }
                     }
                     catch (Exception)
                     {
-                        INIConfig.WriteInteger(dccc.readNode("", "Response", "FundAccount"), "ID", 0);
+                        INIConfig.WriteInteger(response.readNode("", "Response", "FundAccount"), "ID", 0);
                     }
                     encrypt = new StringBuilder();
                     try
                     {
                         encrypt.Append("" + DateTime.Now.ToString()
-                            + "~" + dccc.readNode("", "Response", _pHead[3])
-                            + "~" + dccc.readNode("", "Response", _pHead[4])
-                            + "~" + dccc.readNode("", "Response", _pHead[5])
-                            + "~" + dccc.readNode("", "Response", _pHead[6])
-                            + "~" + dccc.readNode("", "Response", _pHead[7]));
-                        StringBuilder tmp2 = new StringBuilder(encrypt.Length + 5000);
-                        tmp2.Length = encrypt.Length + 5000;
-                        Encrypt(encrypt, tmp2);
-                        INIConfig.WriteString(dccc.readNode("", "Response", "FundAccount"),
-                            "ID" + Convert.ToString(INIConfig.ReadInteger(dccc.readNode("", "Response", "FundAccount"), "ID", -100) + 1),
-                            tmp2.ToString());
-                        INIConfig.WriteInteger(dccc.readNode("", "Response", "FundAccount"), "ID",
-                            INIConfig.ReadInteger(dccc.readNode("", "Response", "FundAccount"), "ID", 0) + 1);
+                            + "~" + response.readNode("", "Response", fields[3])
+                            + "~" + response.readNode("", "Response", fields[4])
+                            + "~" + response.readNode("", "Response", fields[5])
+                            + "~" + response.readNode("", "Response", fields[6])
+                            + "~" + response.readNode("", "Response", fields[7]));
+                        StringBuilder cipher = new StringBuilder(encrypt.Length + 5000);
+                        cipher.Length = encrypt.Length + 5000;
+                        Encrypt(encrypt, cipher);
+                        INIConfig.WriteString(response.readNode("", "Response", "FundAccount"),
+                            "ID" + Convert.ToString(INIConfig.ReadInteger(response.readNode("", "Response", "FundAccount"), "ID", -100) + 1),
+                            cipher.ToString());
+                        INIConfig.WriteInteger(response.readNode("", "Response", "FundAccount"), "ID",
+                            INIConfig.ReadInteger(response.readNode("", "Response", "FundAccount"), "ID", 0) + 1);
                         encrypt.Remove(0, encrypt.Length);
-                        tmp2 = null;
-                        if (dccc.readNode("", "Response", "Notify") != "Success")
+                        cipher = null;
+                        if (response.readNode("", "Response", "Notify") != "Success")
                         {
-                            eventCallback(202, dccc.readNode("", "Response", _pHead[6]) + "~" + dccc.readNode("", "Response", _pHead[7]));
+                            eventCallback(202, response.readNode("", "Response", fields[6]) + "~" + response.readNode("", "Response", fields[7]));
                         }
                         else
                         {
-                            eventCallback(902, dccc.readNode("", "Response", _pHead[6]) + "<br />" + dccc.readNode("", "Response", _pHead[7]));
+                            eventCallback(902, response.readNode("", "Response", fields[6]) + "<br />" + response.readNode("", "Response", fields[7]));
                         }
                     }
                     catch (Exception e)
@@ -1231,28 +1224,28 @@ namespace Communication
                         LogRecord.WriteLog(e.Message + "\r\n" + e.StackTrace);
                     }
                     eventCallback(201, "");
-                    _pHead = null;
+                    fields = null;
                 }
                 if (eventCallback != null)
                 {
-                    eventCallback(100, dccc.readNode("", "Response", "FundAccount"));
+                    eventCallback(100, response.readNode("", "Response", "FundAccount"));
                     eventCallback(200, "");
                 }
             }
-            dccc = null;
+            response = null;
         }
 
-        private void UnZipNotification(string m)
+        private void EraseNotifications(string fundAccount)
         {
-            int tempNum = INIConfig.ReadInteger(m, "ID", -1);
+            int tempNum = INIConfig.ReadInteger(fundAccount, "ID", -1);
             if (tempNum != -1)
             {
                 for (int i = 1; i < tempNum + 1; i++)
                 {
-                    INIConfig.DeleteKey(m, "ID" + i.ToString());
+                    INIConfig.DeleteKey(fundAccount, "ID" + i.ToString());
                 }
             }
-            INIConfig.EraseSection(m);
+            INIConfig.EraseSection(fundAccount);
         }
         private void comInitialize()
         {
@@ -1265,12 +1258,12 @@ namespace Communication
         /// </summary>
         public void EraseFile(string fundaccount)
         {
-            UnZipNotification(fundaccount);
-            XML xmlERase = new XML();
-            xmlERase.clear();
-            xmlERase.addNodeInMem("Message", ActiveFundAccount);
-            xmlERase.addNodeInMem("License", License);
-            EnqueueRequest(null, xmlERase.doc().Length, 101, 1, xmlERase.doc());
+            EraseNotifications(fundaccount);
+            XML eraseXml = new XML();
+            eraseXml.clear();
+            eraseXml.addNodeInMem("Message", ActiveFundAccount);
+            eraseXml.addNodeInMem("License", License);
+            EnqueueRequest(null, eraseXml.doc().Length, 101, 1, eraseXml.doc());
         }
 
         private int Compress(string source, ref byte[] dest)

@@ -328,19 +328,19 @@ namespace Communication
     /// <summary>
     /// 发送队列成员
     /// </summary>
-    public class QueueMenber
+    public class QueueMember
     {
         /// <summary>
         /// One pending send: the socket to write to and the text to send.
         /// </summary>
-        private System.Net.Sockets.Socket _Webocket;
+        private System.Net.Sockets.Socket _WebSocket;
         /// <summary>
         /// 返回客户端Socket对象
         /// </summary>
         public System.Net.Sockets.Socket WebSocket
         {
-            get { return _Webocket; }
-            set { _Webocket = value; }
+            get { return _WebSocket; }
+            set { _WebSocket = value; }
         }
 
         private string _ReqMessage;
@@ -349,7 +349,7 @@ namespace Communication
             get { return _ReqMessage; }
             set { _ReqMessage = value; }
         }
-        public QueueMenber()
+        public QueueMember()
         {
         }
     }
@@ -551,7 +551,7 @@ namespace Communication
         {
             throw new NotSupportedException();
         }
-        public bool SocketRecoonet()
+        public bool SocketReconnect()
         {
             throw new NotSupportedException();
         }
