@@ -37,8 +37,7 @@ namespace ControlRendering
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void DrawGradientButtonCore(Graphics graphics, Rectangle rect, Color baseColor, Color borderColor, Color innerBorderColor, RoundStyle style, int roundWidth, float basePosition, bool drawBorder, bool drawGlass, LinearGradientMode mode)
 		{
-			bool flag = drawBorder;
-			if (flag)
+			if (drawBorder)
 			{
 				checked
 				{
@@ -50,39 +49,35 @@ namespace ControlRendering
 			}
 			// LinearGradientBrush throws on a rectangle with no width or height, so a zero-size
 			// button, which the border option shrinks to -1, paints nothing at all.
-			flag = rect.Width > 0 && rect.Height > 0;
-			if (flag)
+			if (rect.Width > 0 && rect.Height > 0)
 			{
 				LinearGradientBrush linearGradientBrush = new LinearGradientBrush(rect, Color.Transparent, Color.Transparent, mode);
                 try
 				{
-					LinearGradientBrush linearGradientBrush2 = linearGradientBrush;
 					// One colour per stop: lightest at the start, slightly lighter at
 					// basePosition, the plain base colour just after it, and the lightest again at
 					// the far end.
-					Color[] array = new Color[4];
-					array[0] = ButtonPainter.LightenColor(baseColor, 0, 35, 24, 9);
-					array[1] = ButtonPainter.LightenColor(baseColor, 0, 13, 8, 3);
-					array[2] = baseColor;
-					array[3] = ButtonPainter.LightenColor(baseColor, 0, 35, 24, 9);
+					Color[] colors = new Color[4];
+					colors[0] = ButtonPainter.LightenColor(baseColor, 0, 35, 24, 9);
+					colors[1] = ButtonPainter.LightenColor(baseColor, 0, 13, 8, 3);
+					colors[2] = baseColor;
+					colors[3] = ButtonPainter.LightenColor(baseColor, 0, 35, 24, 9);
 					checked
 					{
 						ColorBlend colorBlend = new ColorBlend();
-						ColorBlend colorBlend2 = colorBlend;
 						// Stops sit at 0, basePosition, basePosition+0.05 and 1; with 0.45 that is
 						// 0, 0.45, 0.5, 1. basePosition has to stay between 0 and 0.95 so the
 						// stops keep rising from 0 to 1.
-						float[] array2 = new float[4];
-						array2[1] = basePosition;
-						array2[2] = basePosition + 0.05f;
-						array2[3] = 1f;
-						colorBlend2.Positions = array2;
-						colorBlend.Colors = array;
-						linearGradientBrush2.InterpolationColors = colorBlend;
+						float[] positions = new float[4];
+						positions[1] = basePosition;
+						positions[2] = basePosition + 0.05f;
+						positions[3] = 1f;
+						colorBlend.Positions = positions;
+						colorBlend.Colors = colors;
+						linearGradientBrush.InterpolationColors = colorBlend;
 						// RoundStyle.None paints plain rectangles; every other style goes through
 						// a rounded path.
-						flag = (style != RoundStyle.None);
-						if (flag)
+						if (style != RoundStyle.None)
 						{
 							GraphicsPath graphicsPath = GraphicsPathHelper.CreatePath(rect, roundWidth, style, false);
 	                        try
@@ -94,20 +89,18 @@ namespace ControlRendering
                                     graphicsPath.Dispose();
                             }
 							// Base colours with alpha 80 or below get no white highlight.
-							flag = (baseColor.A > 80);
-							if (flag)
+							if (baseColor.A > 80)
 							{
 								Rectangle r = rect;
-								flag = (mode == LinearGradientMode.Vertical);
-								if (flag)
+								if (mode == LinearGradientMode.Vertical)
 								{
 									// The highlight covers the first basePosition share of the
 									// button, truncated: height 30 at 0.45 gives 13.
-									r.Height = (int)((float)r.Height * basePosition);
+									r.Height = (int)(r.Height * basePosition);
 								}
 								else
 								{
-									r.Width = (int)((float)rect.Width * basePosition);
+									r.Width = (int)(rect.Width * basePosition);
 								}
 								// Only the top corners are rounded here, whatever style the button
 								// uses.
@@ -126,28 +119,25 @@ namespace ControlRendering
                                         graphicsPath2.Dispose();
                                 }
 							}
-							flag = drawGlass;
-							if (flag)
+							if (drawGlass)
 							{
 								RectangleF glassRect = rect;
-								flag = (mode == LinearGradientMode.Vertical);
-								if (flag)
+								if (mode == LinearGradientMode.Vertical)
 								{
-									glassRect.Y = (float)rect.Y + (float)rect.Height * basePosition;
+									glassRect.Y = rect.Y + rect.Height * basePosition;
 									// The sheen starts at basePosition and is twice the remaining
 									// height, so it reaches past the bottom: Y 0, height 30 and
 									// 0.45 give Y 13.5 and height 33.
-									glassRect.Height = ((float)rect.Height - (float)rect.Height * basePosition) * 2f;
+									glassRect.Height = (rect.Height - rect.Height * basePosition) * 2f;
 								}
 								else
 								{
-									glassRect.X = (float)rect.X + (float)rect.Width * basePosition;
-									glassRect.Width = ((float)rect.Width - (float)rect.Width * basePosition) * 2f;
+									glassRect.X = rect.X + rect.Width * basePosition;
+									glassRect.Width = (rect.Width - rect.Width * basePosition) * 2f;
 								}
 								ControlPaintEx.DrawGlass(graphics, glassRect, 170, 0);
 							}
-							flag = drawBorder;
-							if (flag)
+							if (drawBorder)
 							{
 								graphicsPath = GraphicsPathHelper.CreatePath(rect, roundWidth, style, false);
                                 try
@@ -184,18 +174,16 @@ namespace ControlRendering
 						else
 						{
 							graphics.FillRectangle(linearGradientBrush, rect);
-							flag = (baseColor.A > 80);
-							if (flag)
+							if (baseColor.A > 80)
 							{
 								Rectangle r = rect;
-								flag = (mode == LinearGradientMode.Vertical);
-								if (flag)
+								if (mode == LinearGradientMode.Vertical)
 								{
-									r.Height = (int)((float)r.Height * basePosition);
+									r.Height = (int)(r.Height * basePosition);
 								}
 								else
 								{
-									r.Width = (int)((float)rect.Width * basePosition);
+									r.Width = (int)(rect.Width * basePosition);
 								}
 								SolidBrush solidBrush = new SolidBrush(Color.FromArgb(128, 255, 255, 255));
                                 try
@@ -204,25 +192,22 @@ namespace ControlRendering
                                 }
                                 finally { if (solidBrush != null) solidBrush.Dispose(); }
 							}
-							flag = drawGlass;
-							if (flag)
+							if (drawGlass)
 							{
 								RectangleF glassRect = rect;
-								flag = (mode == LinearGradientMode.Vertical);
-								if (flag)
+								if (mode == LinearGradientMode.Vertical)
 								{
-									glassRect.Y = (float)rect.Y + (float)rect.Height * basePosition;
-									glassRect.Height = ((float)rect.Height - (float)rect.Height * basePosition) * 2f;
+									glassRect.Y = rect.Y + rect.Height * basePosition;
+									glassRect.Height = (rect.Height - rect.Height * basePosition) * 2f;
 								}
 								else
 								{
-									glassRect.X = (float)rect.X + (float)rect.Width * basePosition;
-									glassRect.Width = ((float)rect.Width - (float)rect.Width * basePosition) * 2f;
+									glassRect.X = rect.X + rect.Width * basePosition;
+									glassRect.Width = (rect.Width - rect.Width * basePosition) * 2f;
 								}
 								ControlPaintEx.DrawGlass(graphics, glassRect, 200, 0);
 							}
-							flag = drawBorder;
-							if (flag)
+							if (drawBorder)
 							{
 								Pen pen = new Pen(borderColor);
                                 try
@@ -246,7 +231,7 @@ namespace ControlRendering
 					// The brush is disposed even when drawing throws.
 					if (linearGradientBrush != null)
 					{
-						((IDisposable)linearGradientBrush).Dispose();
+						linearGradientBrush.Dispose();
 					}
 				}
 			}
@@ -257,12 +242,12 @@ namespace ControlRendering
 		{
 			// Integer division puts the centre on the left or upper pixel when the size is odd.
 			Point center = new Point(checked(rect.Left + rect.Width / 2), checked(rect.Top + rect.Height / 2));
-			Point[] array = null;
+			Point[] points = null;
 			switch (direction)
 			{
 			case ArrowDirection.Left:
 				// Each arrow is a triangle eight pixels across and three deep around the centre.
-				array = new Point[]
+				points = new Point[]
 				{
 					new Point(checked(center.X + 1), checked(center.Y - 4)),
 					new Point(checked(center.X + 1), checked(center.Y + 4)),
@@ -270,7 +255,7 @@ namespace ControlRendering
 				};
 				break;
 			case ArrowDirection.Up:
-				array = new Point[]
+				points = new Point[]
 				{
 					new Point(checked(center.X - 4), checked(center.Y + 1)),
 					new Point(checked(center.X + 4), checked(center.Y + 1)),
@@ -278,7 +263,7 @@ namespace ControlRendering
 				};
 				break;
 			case ArrowDirection.Right:
-				array = new Point[]
+				points = new Point[]
 				{
 					new Point(checked(center.X - 2), checked(center.Y - 4)),
 					new Point(checked(center.X - 2), checked(center.Y + 4)),
@@ -287,7 +272,7 @@ namespace ControlRendering
 				break;
 			// Down and any other direction value draw the downward arrow.
 			default:
-				array = new Point[]
+				points = new Point[]
 				{
 					new Point(checked(center.X - 4), checked(center.Y - 1)),
 					new Point(checked(center.X + 4), checked(center.Y - 1)),
@@ -295,7 +280,7 @@ namespace ControlRendering
 				};
 				break;
 			}
-			graphics.FillPolygon(brush, array);
+			graphics.FillPolygon(brush, points);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -308,13 +293,13 @@ namespace ControlRendering
 				// Opaque pure green pixels become fully transparent, acting as a colour key.
 				colorMap.OldColor = Color.FromArgb(255, 0, 255, 0);
 				colorMap.NewColor = Color.FromArgb(0, 0, 0, 0);
-				ColorMap[] array = new ColorMap[]
+				ColorMap[] colorMaps = new ColorMap[]
 				{
 					colorMap
 				};
-				imageAttributes.SetRemapTable(array, ColorAdjustType.Bitmap);
-				float[][] array2 = new float[5][];
-				array2[0] = new float[]
+				imageAttributes.SetRemapTable(colorMaps, ColorAdjustType.Bitmap);
+				float[][] matrixItems = new float[5][];
+				matrixItems[0] = new float[]
 				{
 					1f,
 					0f,
@@ -322,7 +307,7 @@ namespace ControlRendering
 					0f,
 					0f
 				};
-				array2[1] = new float[]
+				matrixItems[1] = new float[]
 				{
 					0f,
 					1f,
@@ -330,7 +315,7 @@ namespace ControlRendering
 					0f,
 					0f
 				};
-				array2[2] = new float[]
+				matrixItems[2] = new float[]
 				{
 					0f,
 					0f,
@@ -340,7 +325,7 @@ namespace ControlRendering
 				};
 				// The matrix is identity except for alpha, which is scaled by opacity: 0.5 halves
 				// every pixel's alpha, 1 leaves it unchanged.
-				array2[3] = new float[]
+				matrixItems[3] = new float[]
 				{
 					0f,
 					0f,
@@ -348,7 +333,7 @@ namespace ControlRendering
 					opacity,
 					0f
 				};
-				array2[4] = new float[]
+				matrixItems[4] = new float[]
 				{
 					0f,
 					0f,
@@ -356,7 +341,7 @@ namespace ControlRendering
 					0f,
 					1f
 				};
-				ColorMatrix newColorMatrix = new ColorMatrix(array2);
+				ColorMatrix newColorMatrix = new ColorMatrix(matrixItems);
 				imageAttributes.SetColorMatrix(newColorMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
 				// The whole source image is stretched to fill rect.
 				graphics.DrawImage(image, rect, 0, 0, image.Width, image.Height, GraphicsUnit.Pixel, imageAttributes);
@@ -365,7 +350,7 @@ namespace ControlRendering
 			{
 				if (imageAttributes != null)
 				{
-					((IDisposable)imageAttributes).Dispose();
+					imageAttributes.Dispose();
 				}
 			}
 		}
@@ -374,7 +359,7 @@ namespace ControlRendering
 		internal static void FillWithPixels(Graphics graphics, Rectangle rect, Size spacing, Color pixelColor)
 		{
 			// SetPixel takes a COLORREF, so the colour's alpha is dropped.
-			int num = ColorTranslator.ToWin32(pixelColor);
+			int colorRef = ColorTranslator.ToWin32(pixelColor);
 			// No Graphics drawing may happen while the HDC is held; it has to be released before
 			// the Graphics is used again.
 			IntPtr hdc = graphics.GetHdc();
@@ -389,7 +374,7 @@ namespace ControlRendering
 					int y = rect.Y;
 					while (y <= rect.Bottom)
 					{
-						ButtonPainter.SetPixel(hdc, x, y, num);
+						ButtonPainter.SetPixel(hdc, x, y, colorRef);
 						y += spacing.Height;
 					}
 					x += spacing.Width;
@@ -405,47 +390,43 @@ namespace ControlRendering
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static Color LightenColor(Color color, int a, int r, int g, int b)
 		{
-			int num = (int)color.A;
-			int num2 = (int)color.R;
-			int num3 = (int)color.G;
-			int num4 = (int)color.B;
+			int alpha = color.A;
+			int red = color.R;
+			int green = color.G;
+			int blue = color.B;
 			checked
 			{
-				bool flag = a + num > 255;
-				if (flag)
+				if (a + alpha > 255)
 				{
 					a = 255;
 				}
 				else
 				{
-					a = Math.Max(0, a + num);
+					a = Math.Max(0, a + alpha);
 				}
-				bool flag2 = r + num2 > 255;
-				if (flag2)
+				if (r + red > 255)
 				{
 					r = 255;
 				}
 				else
 				{
-					r = Math.Max(0, r + num2);
+					r = Math.Max(0, r + red);
 				}
-				bool flag3 = g + num3 > 255;
-				if (flag3)
+				if (g + green > 255)
 				{
 					g = 255;
 				}
 				else
 				{
-					g = Math.Max(0, g + num3);
+					g = Math.Max(0, g + green);
 				}
-				bool flag4 = b + num4 > 255;
-				if (flag4)
+				if (b + blue > 255)
 				{
 					b = 255;
 				}
 				else
 				{
-					b = Math.Max(0, b + num4);
+					b = Math.Max(0, b + blue);
 				}
 				return Color.FromArgb(a, r, g, b);
 			}
