@@ -338,7 +338,7 @@ namespace ChineseLunar
             // If Jan 1 is day 20 of a 30-day slot, followed by one 29-day slot, days = 59 - 20 + 1
             // = 40, giving 10 February.
             days = days - calendar.GetDayOfMonth(firstDay) + 1;
-            return firstDay.AddDays((double)days);
+            return firstDay.AddDays(days);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -360,7 +360,7 @@ namespace ChineseLunar
             // monthIndex is the number of calendar slots (1 to 13) before the target month. A leap
             // slot at or before month, or the leap copy of this very month, adds one slot. With
             // leap slot 5, leap month 4 counts 4 slots and month 6 counts 6.
-            if ((leapMonth == month + 1 && isLeap != false) || (leapMonth > 0 && leapMonth <= month))
+            if ((leapMonth == month + 1 && isLeap) || (leapMonth > 0 && leapMonth <= month))
             {
                 monthIndex = month;
             }
@@ -380,7 +380,7 @@ namespace ChineseLunar
             // days covers the whole months before the target, and day - 1 adds the days before it
             // within its month. With slots of 30 and 29 days before the target and day 5, the
             // result is 59 + 4 = 63 days after the new year.
-            return GetLunarNewYear(year).AddDays((double)(days + day - 1));
+            return GetLunarNewYear(year).AddDays(days + day - 1);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

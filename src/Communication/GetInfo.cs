@@ -8,11 +8,11 @@ namespace Communication
         /// <summary>
         /// 日志目录
         /// </summary>
-        public static readonly string _WLog = "\\LogRecord";
+        public static readonly string _LogDirectory = "\\LogRecord";
         /// <summary>
         /// 日志文件
         /// </summary>
-        public static readonly string _LogPosion = "\\LogRecord\\logfile.txt";
+        public static readonly string _LogFile = "\\LogRecord\\logfile.txt";
         /// <summary>
         /// 消息与堆栈之间的换行
         /// </summary>
@@ -20,6 +20,6 @@ namespace Communication
         /// <summary>
         /// 压缩参数错误
         /// </summary>
-        public static readonly string _COR = "要压缩的字符串不能为空，且不能超过4096个字符";
+        public static readonly string _CompressError = "要压缩的字符串不能为空，且不能超过4096个字符";
     }
 }

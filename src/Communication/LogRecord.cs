@@ -21,12 +21,12 @@ namespace Communication
             {
                 // The file is deleted only when the log directory already exists. CreateDirectory
                 // does nothing on an existing directory.
-                if (Directory.Exists(Environment.CurrentDirectory + GetInfo._WLog))
+                if (Directory.Exists(Environment.CurrentDirectory + GetInfo._LogDirectory))
                 {
-                    Directory.CreateDirectory(Environment.CurrentDirectory + GetInfo._WLog);
-                    if (File.Exists(Environment.CurrentDirectory + GetInfo._LogPosion))
+                    Directory.CreateDirectory(Environment.CurrentDirectory + GetInfo._LogDirectory);
+                    if (File.Exists(Environment.CurrentDirectory + GetInfo._LogFile))
                     {
-                        System.IO.File.Delete(Environment.CurrentDirectory + GetInfo._LogPosion); //刪除文件
+                        System.IO.File.Delete(Environment.CurrentDirectory + GetInfo._LogFile); //刪除文件
                     }
                 }
                 return true;
@@ -46,17 +46,17 @@ namespace Communication
         {
             try
             {
-                if (!Directory.Exists(Environment.CurrentDirectory + GetInfo._WLog))
+                if (!Directory.Exists(Environment.CurrentDirectory + GetInfo._LogDirectory))
                 {
-                    Directory.CreateDirectory(Environment.CurrentDirectory + GetInfo._WLog);
+                    Directory.CreateDirectory(Environment.CurrentDirectory + GetInfo._LogDirectory);
                     // The file is pre-created only together with a missing directory. AppendText
                     // creates it in the other cases.
-                    if (!File.Exists(Environment.CurrentDirectory + GetInfo._LogPosion))
+                    if (!File.Exists(Environment.CurrentDirectory + GetInfo._LogFile))
                     {
-                        System.IO.File.Create(Environment.CurrentDirectory + GetInfo._LogPosion).Close();
+                        System.IO.File.Create(Environment.CurrentDirectory + GetInfo._LogFile).Close();
                     }
                 }
-                using (StreamWriter sw = File.AppendText(Environment.CurrentDirectory + GetInfo._LogPosion))
+                using (StreamWriter sw = File.AppendText(Environment.CurrentDirectory + GetInfo._LogFile))
                 {
                     // Each entry is three lines: local timestamp, message, blank separator.
                     sw.WriteLine(System.DateTime.Now.ToString());
@@ -83,7 +83,7 @@ namespace Communication
         {
             // 4096 characters become 8192 bytes in UTF-16 before deflation.
             if (source == null || source.Length > 4096)
-                throw new System.ArgumentException(GetInfo._COR);
+                throw new System.ArgumentException(GetInfo._CompressError);
             var encoding = Encoding.Unicode;
             byte[] int_array = encoding.GetBytes(source);
             MemoryStream ms = new MemoryStream();

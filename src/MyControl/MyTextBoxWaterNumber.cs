@@ -276,11 +276,11 @@ namespace MyControl
             {
                 int num = m.WParam.ToInt32();
                 // Control codes: 8 is Backspace, 3/0x18/0x16 are Ctrl+C/Ctrl+X/Ctrl+V.
-                bool flag = num == 8;
-                bool flag7 = num == 0x18;
-                bool flag2 = num == 3;
-                bool flag3 = num == 0x16;
-                if (flag)
+                bool backspace = num == 8;
+                bool cut = num == 0x18;
+                bool copy = num == 3;
+                bool paste = num == 0x16;
+                if (backspace)
                 {
                     // Backspace must delete the last displayed character so that it matches the
                     // Remove on the real builder below.
@@ -292,7 +292,7 @@ namespace MyControl
                         this.GetRealBuilder().Remove((this._realBuilder.Length - 1), 1);
                     }
                 }
-                else if (flag2 || (flag7 || flag3))
+                else if (copy || (cut || paste))
                 {
                     m.WParam = IntPtr.Zero;
                 }

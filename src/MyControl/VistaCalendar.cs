@@ -70,7 +70,7 @@ namespace MyControl
         /// <summary>
         /// 绘制区域
         /// </summary>
-        private CustomRectangle _RectagleLocation = new CustomRectangle();
+        private CustomRectangle _RectangleLocation = new CustomRectangle();
         #endregion
 
 
@@ -141,13 +141,13 @@ namespace MyControl
             mtextWeekday = WeekDayName(dtNow);
 
             //农历
-            LunarDate cc = new LunarDate(dtNow);
+            LunarDate lunar = new LunarDate(dtNow);
             // The lunar line reads as year name, zodiac animal, month and day, and reuses the
             // separators from the Gregorian date line.
-            this.mtextLunar = cc.GanzhiYear;
-            this.mtextLunar += cc.ZodiacAnimal + Resources2.StringTable.GetString(6300);
-            this.mtextLunar += cc.ChineseMonth + Resources2.StringTable.GetString(6310);
-            this.mtextLunar += cc.ChineseDay;
+            this.mtextLunar = lunar.GanzhiYear;
+            this.mtextLunar += lunar.ZodiacAnimal + Resources2.StringTable.GetString(6300);
+            this.mtextLunar += lunar.ChineseMonth + Resources2.StringTable.GetString(6310);
+            this.mtextLunar += lunar.ChineseDay;
 
         }
 
@@ -189,24 +189,24 @@ namespace MyControl
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public CustomRectangle PositionRect
         {
-            get { return _RectagleLocation; }
-            set { _RectagleLocation = value; }
+            get { return _RectangleLocation; }
+            set { _RectangleLocation = value; }
         }
 
         private void OnResize(object sender, EventArgs e)
         {
             // PositionRect has a public setter, so the rectangle can be null here.
-            if (_RectagleLocation == null)
-                _RectagleLocation = new CustomRectangle();
+            if (_RectangleLocation == null)
+                _RectangleLocation = new CustomRectangle();
             // The drawing rectangle takes the background bitmap's size, not the control's. The
             // Invalidate below repaints the whole control so the image moves to its new centre.
-            _RectagleLocation.Width = res.Width;
-            _RectagleLocation.Height = res.Height;
+            _RectangleLocation.Width = res.Width;
+            _RectangleLocation.Height = res.Height;
             // Centres the image in the client area and clamps the offset to 0 when the control is
             // smaller than the image. For example, a client 300 wide with an image 200 wide gives
             // Left = 50, and a client 150 wide gives Left = 0.
-            _RectagleLocation.Top = this.ClientSize.Height < res.Height ? 0 : (int)(this.ClientSize.Height - res.Height) / 2;
-            _RectagleLocation.Left = this.ClientSize.Width < res.Width ? 0 : (int)(this.ClientSize.Width - res.Width) / 2;
+            _RectangleLocation.Top = this.ClientSize.Height < res.Height ? 0 : (this.ClientSize.Height - res.Height) / 2;
+            _RectangleLocation.Left = this.ClientSize.Width < res.Width ? 0 : (this.ClientSize.Width - res.Width) / 2;
 
             //根据控件大小绘制背景图像，设定居中
 
@@ -233,7 +233,7 @@ namespace MyControl
             e.Graphics.TextRenderingHint = TextRenderingHint.ClearTypeGridFit;
             // The background goes first. Every string below is placed by offsets from the same
             // rectangle, so the text follows the image wherever it is centred.
-            e.Graphics.DrawImage(res, _RectagleLocation.ToRectangle());
+            e.Graphics.DrawImage(res, _RectangleLocation.ToRectangle());
 
           
 
@@ -245,20 +245,20 @@ namespace MyControl
 
             //------画字体   时间
             //年，月份
-            e.Graphics.DrawString(mtextDate, fontSmall, Whitebrush, new Rectangle((int)_RectagleLocation.X + 10, (int)_RectagleLocation.Y + 20, (int)_RectagleLocation.Width - 20, 15), sf);
+            e.Graphics.DrawString(mtextDate, fontSmall, Whitebrush, new Rectangle(_RectangleLocation.X + 10, _RectangleLocation.Y + 20, _RectangleLocation.Width - 20, 15), sf);
 
 
             //星期几
-            e.Graphics.DrawString(mtextWeekday, fontSmall, Whitebrush, new Rectangle((int)_RectagleLocation.X + 10, (int)_RectagleLocation.Y + 90, (int)_RectagleLocation.Width - 20, 15), sf);
+            e.Graphics.DrawString(mtextWeekday, fontSmall, Whitebrush, new Rectangle(_RectangleLocation.X + 10, _RectangleLocation.Y + 90, _RectangleLocation.Width - 20, 15), sf);
 
 
             //农历
-            e.Graphics.DrawString(mtextLunar, fontInfo, Whitebrush, new Rectangle((int)_RectagleLocation.X + 3, (int)_RectagleLocation.Y + 97, (int)_RectagleLocation.Width, 30), sf);
+            e.Graphics.DrawString(mtextLunar, fontInfo, Whitebrush, new Rectangle(_RectangleLocation.X + 3, _RectangleLocation.Y + 97, _RectangleLocation.Width, 30), sf);
 
 
             //今日  号，以抗据齿的消除
             e.Graphics.TextRenderingHint = TextRenderingHint.AntiAliasGridFit;
-            e.Graphics.DrawString(mtextDay, fontBig, Whitebrush, new Rectangle((int)_RectagleLocation.X + 10, (int)_RectagleLocation.Y + 39, (int)_RectagleLocation.Width - 20, 52), sf);
+            e.Graphics.DrawString(mtextDay, fontBig, Whitebrush, new Rectangle(_RectangleLocation.X + 10, _RectangleLocation.Y + 39, _RectangleLocation.Width - 20, 52), sf);
             sf.Dispose();
         }
 

@@ -56,23 +56,23 @@ namespace NetworkProbe
             Regex regex = new Regex(@"Minimum = (?<min>\d+)ms, Maximum = (?<max>\d+)ms, Average = (?<avg>\d+)ms",
                 RegexOptions.IgnoreCase | RegexOptions.Multiline);
 
-            MatchCollection Macs = regex.Matches(cmdreturn);
+            MatchCollection matches = regex.Matches(cmdreturn);
 
             // Output without the summary line, as when no reply arrived, gives 0.
-            if (Macs == null || Macs.Count < 1 || Macs[0].Groups == null)
+            if (matches == null || matches.Count < 1 || matches[0].Groups == null)
                 return 0.0f;
 
-            int temp;
-            if (!int.TryParse(Macs[0].Groups["avg"].Value, out temp))
+            int average;
+            if (!int.TryParse(matches[0].Groups["avg"].Value, out average))
                 return 0.0f;
 
             // A zero time would divide by zero, so it is reported as 1024.
-            if (temp <= 0)
+            if (average <= 0)
                 return 1024.0f;
 
-            // KB per second is key bytes over temp ms, times 1000, over 1024; key 512 and temp 20
+            // KB per second is key bytes over average ms, times 1000, over 1024; key 512 and average 20
             // give 25.
-            return (float)key / ((float)temp) * 1000.0f / 1024.0f;
+            return (float)key / ((float)average) * 1000.0f / 1024.0f;
         }
 
         private static bool IsSafeHost(string destion)

@@ -201,15 +201,15 @@ namespace windows {
         }
 
         private void MainBackgroundButton_Click(object c, EventArgs e) {
-            OpenFileDialog aopenFileDialog = new OpenFileDialog();
-            aopenFileDialog.InitialDirectory = Environment.CurrentDirectory.ToString() + "\\Images\\Users";
-            aopenFileDialog.Filter = "图像文件(*.png,*.jpg,*.bmp,*.ico)|*.png;*.jpg;*.bmp;*.ico";
+            OpenFileDialog openFileDialog = new OpenFileDialog();
+            openFileDialog.InitialDirectory = Environment.CurrentDirectory.ToString() + "\\Images\\Users";
+            openFileDialog.Filter = "图像文件(*.png,*.jpg,*.bmp,*.ico)|*.png;*.jpg;*.bmp;*.ico";
             // Puts the process working directory back after the dialog. Every path in this form is
             // built from Environment.CurrentDirectory, so a changed directory would redirect later
             // reads and writes.
-            aopenFileDialog.RestoreDirectory = true;
-            if(aopenFileDialog.ShowDialog() == DialogResult.OK) {
-                mainBackgroundTextBox.Text = aopenFileDialog.FileName;
+            openFileDialog.RestoreDirectory = true;
+            if(openFileDialog.ShowDialog() == DialogResult.OK) {
+                mainBackgroundTextBox.Text = openFileDialog.FileName;
                 // Moves the caret to the end so the file name, not the drive, shows in the narrow
                 // read-only box.
                 mainBackgroundTextBox.SelectionStart = mainBackgroundTextBox.Text.Length;
@@ -217,23 +217,23 @@ namespace windows {
         }
 
         private void BusinessCardButton_Click(object c, EventArgs e) {
-            OpenFileDialog aopenFileDialog = new OpenFileDialog();
-            aopenFileDialog.InitialDirectory = Environment.CurrentDirectory.ToString() + "\\Images\\Users";
-            aopenFileDialog.Filter = "图像文件(*.png,*.jpg,*.bmp,*.ico)|*.png;*.jpg;*.bmp;*.ico";
-            aopenFileDialog.RestoreDirectory = true;
-            if(aopenFileDialog.ShowDialog() == DialogResult.OK) {
-                businessCardTextBox.Text = aopenFileDialog.FileName;
+            OpenFileDialog openFileDialog = new OpenFileDialog();
+            openFileDialog.InitialDirectory = Environment.CurrentDirectory.ToString() + "\\Images\\Users";
+            openFileDialog.Filter = "图像文件(*.png,*.jpg,*.bmp,*.ico)|*.png;*.jpg;*.bmp;*.ico";
+            openFileDialog.RestoreDirectory = true;
+            if(openFileDialog.ShowDialog() == DialogResult.OK) {
+                businessCardTextBox.Text = openFileDialog.FileName;
                 businessCardTextBox.SelectionStart = businessCardTextBox.Text.Length;
             }
         }
 
         private void QrCodeBackgroundButton_Click(object c, EventArgs e) {
-            OpenFileDialog aopenFileDialog = new OpenFileDialog();
-            aopenFileDialog.InitialDirectory = Environment.CurrentDirectory.ToString() + "\\Images\\Users";
-            aopenFileDialog.Filter = "图像文件(*.png,*.jpg,*.bmp,*.ico)|*.png;*.jpg;*.bmp;*.ico";
-            aopenFileDialog.RestoreDirectory = true;
-            if(aopenFileDialog.ShowDialog() == DialogResult.OK) {
-                qrCodeBackgroundTextBox.Text = aopenFileDialog.FileName;
+            OpenFileDialog openFileDialog = new OpenFileDialog();
+            openFileDialog.InitialDirectory = Environment.CurrentDirectory.ToString() + "\\Images\\Users";
+            openFileDialog.Filter = "图像文件(*.png,*.jpg,*.bmp,*.ico)|*.png;*.jpg;*.bmp;*.ico";
+            openFileDialog.RestoreDirectory = true;
+            if(openFileDialog.ShowDialog() == DialogResult.OK) {
+                qrCodeBackgroundTextBox.Text = openFileDialog.FileName;
                 qrCodeBackgroundTextBox.SelectionStart = qrCodeBackgroundTextBox.Text.Length;
             }
         }

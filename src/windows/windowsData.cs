@@ -29,12 +29,11 @@ namespace windows
         /// </summary>
         public windowsData()
         {
-            string text = "";
-            _MAC = text;
-            _Current_User = text;
-            _OS_Version = text;
-            _DotNET_Version = text;
-            _iEVersion = text;
+            _MAC = "";
+            _Current_User = "";
+            _OS_Version = "";
+            _DotNET_Version = "";
+            _iEVersion = "";
         }
 
         /// <summary>
